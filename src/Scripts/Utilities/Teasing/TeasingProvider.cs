@@ -1,0 +1,48 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace Scripts.Utilities.Teasing {
+	/// <summary>
+	/// Teasing lines are cached statically and loaded from XML on first use.
+	/// </summary>
+	public class TeasingProvider {
+
+		private static Dictionary<TeasingType, List<string>> teasingList;
+
+		public TeasingProvider () {
+
+		}
+		/// <summary>
+		/// Returns a random text that exists with the given type
+		/// </summary>
+		/// <param name="type">Teasing type.</param>
+		public static string GetRandomTeasingByType (TeasingType type) {
+			if (teasingList == null)
+				teasingList = XMLReader.CreateTeasingsFromXML();
+
+			if (teasingList != null) {
+				// A type with no entry throws, and an empty list makes Next(0) return 0, so
+				// indexing fails.
+				List<string> teasinglistByType = teasingList[type];
+				// A new Random is created on every call; calls within the same tick can return the
+				// same line.
+				int randomIndex = new System.Random().Next(teasinglistByType.Count);
+				return teasinglistByType[randomIndex];
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Returns all texts that exists with the given type
+		/// </summary>
+		/// <param name="type">Teasing type.</param>
+		public static List<string> GetTeasingsByType (TeasingType type) {
+			// This does not load the cache, so it returns null until GetRandomTeasingByType has
+			// run.
+			if (teasingList != null) {
+				return teasingList[type];
+			}
+			return null;
+		}
+	}
+}
