@@ -14,7 +14,7 @@ public class MenuInteraction : MonoBehaviour {
 
     /// <summary>
     /// Maps the modes whose Escape press closes a single dialog to that dialog's type. A mode
-    /// missing here (other than Main, Settings and Story) makes the Escape lookup throw
+    /// missing here (other than Menu, Settings and Story) makes the Escape lookup throw
     /// KeyNotFoundException.
     /// </summary>
     private Dictionary<MenuDisplayMode, DialogType> menuDialogTypeHash =
@@ -47,7 +47,7 @@ public class MenuInteraction : MonoBehaviour {
         GameObject interactedObject = InputHandler.GetInteractedObject();
         if (interactedObject != null) {
             MenuDisplayMode mode = controller.modeStack.Peek();
-            if(mode == MenuDisplayMode.Main) {
+            if(mode == MenuDisplayMode.Menu) {
                 MenuInteract(interactedObject);
             }
             else
@@ -78,14 +78,14 @@ public class MenuInteraction : MonoBehaviour {
     }
 
     /// <summary>
-    /// Handles the Android back key, which maps to Escape. Main quits the app, Settings and Story
+    /// Handles the Android back key, which maps to Escape. Menu quits the app, Settings and Story
     /// have their own close paths, and every other mode closes its dialog through
     /// menuDialogTypeHash.
     /// </summary>
     private void SoftKeyControls() {
         MenuDisplayMode mode = controller.modeStack.Peek();
         if (Input.GetKeyUp(KeyCode.Escape)) {
-            if (mode == MenuDisplayMode.Main) {
+            if (mode == MenuDisplayMode.Menu) {
                 Application.Quit();
             }
             else {

@@ -90,7 +90,7 @@ public class MenuRenderer : MonoBehaviour {
         foreach(var item in mainMenuData.entities) {
             item.Value.mGameObject.transform.parent = transform;
             item.Value.mGameObject.transform.localScale = new Vector3(shrinkFactor, shrinkFactor, 1);
-            if(item.Value.element != MenuElementTypes.Dragon) {
+            if(item.Key != MenuElementTypes.Dragon) {
                 item.Value.sprite.SortingOrder = buttonOrder;
             }
 

@@ -38,7 +38,7 @@ using UnityEngine;
 
         void Update()
         {
-            if (worldLogic.mode == WorldMode.Default)
+            if (worldLogic.mode == WorldDisplayMode.World)
             {
                 WorldModeControls();
             }
@@ -55,7 +55,7 @@ using UnityEngine;
         {
             if (Input.GetKeyUp(KeyCode.Escape))
             {
-                if (worldLogic.mode == WorldMode.Default)
+                if (worldLogic.mode == WorldDisplayMode.World)
                 {
                     worldLogic.ReturnToMenu();
                 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Scripts.DataLayer.Dialog;
-using Scripts.Helper;
 using Scripts.Menu;
 using Scripts.Config;
 using System;

@@ -135,7 +135,7 @@ namespace Scripts.Snippets {
 		/// When count exceeds list.Length the result is shortened to list.Length, never padded;
 		/// items are never picked twice because the indices come from a permutation.
 		/// </summary>
-		public static T[] SelectRandom<T> ( T[] list, int count ) {
+		public static T[] SelectRandom<T> ( this T[] list, int count ) {
 			int selectCount = count;
 			if ( list.Length < count ) {
 				selectCount = list.Length;
@@ -158,7 +158,7 @@ namespace Scripts.Snippets {
 			return resultString;
 		}
 		
-		public static List<T> Randomize<T>(List<T> rList){
+		public static List<T> Randomize<T>(this List<T> rList){
 			int[] randomArray = Snippets.GetRangedRandomList(rList.Count);
 			
 			List<T> newList = new List<T>(rList.Count);
@@ -228,7 +228,7 @@ namespace Scripts.Snippets {
 			}
 		}
 		
-		public static bool CompareFloat(float a, float b, float delta){
+		public static bool CompareFloat(this float a, float b, float delta){
 			// Strict comparison: a difference exactly equal to delta counts as not equal.
 			return Mathf.Abs(a - b) < delta;
 		}

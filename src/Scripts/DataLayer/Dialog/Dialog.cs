@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Scripts.UI.Menus;
 using Scripts.Utilities.Teasing;
 using Scripts.Utilities;
 
@@ -51,7 +50,7 @@ namespace Scripts.DataLayer.Dialog {
         public void SetRandomMessage(){
             // Data must be assigned first. Its Type is mapped to a teasing category through
             // EnumUtil.TeasingDialogTypeHash.
-            string message = TeasingProvider.GetRandomTeasingByType((TeasingDialogType) EnumUtil.TeasingDialogTypeHash[Data.Type]);
+            string message = TeasingProvider.GetRandomTeasingByType((TeasingType) EnumUtil.TeasingDialogTypeHash[Data.Type]);
             SetMessage(message);
         }
     }

@@ -1,0 +1,12 @@
+namespace Scripts.Utilities
+{
+	/// <summary>
+	/// Text mesh fonts.
+	/// </summary>
+	public enum GameFont
+	{
+		Standard,
+		Yellow,
+		DialogTitle
+	}
+}
