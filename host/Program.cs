@@ -36,6 +36,7 @@ namespace Host
             PlayerPrefs.Use(prefsFile);
             Scenes.Register();
             Engine.LoadNow(0);
+            Frames(1);
         }
 
         public static void Frames(int count)

@@ -90,7 +90,8 @@ public class iTween : MonoBehaviour
         {
             return;
         }
-        clock += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+        float step = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+        clock += step;
         if (!running)
         {
             if (clock < delay)
@@ -98,6 +99,10 @@ public class iTween : MonoBehaviour
                 return;
             }
             Begin();
+        }
+        else if (step <= 0f)
+        {
+            return;     // stalled (timeScale 0): nothing moves, no onupdate is sent
         }
         float elapsed = clock - delay;
         if (loopType == LoopType.none)

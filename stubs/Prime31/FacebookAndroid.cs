@@ -17,7 +17,7 @@ public static class FacebookAndroid
     {
         loggedIn = true;
         Debug.Log("FacebookAndroid: logged in with read permissions " + string.Join(", ", permissions));
-        Prime31.PluginEvents.Later(FacebookManager.RaisePreLoginSucceeded);
+        UnityEngine.Engine.nextFrame.Add(FacebookManager.RaisePreLoginSucceeded);
     }
 
     public static bool isSessionValid()
@@ -34,6 +34,11 @@ public static class FacebookAndroid
         }
         Debug.Log("FacebookAndroid: would share " + string.Join(" ", parts));
         Dictionary<string, object> shared = new Dictionary<string, object>(parameters);
-        Prime31.PluginEvents.Later(() => FacebookManager.RaiseShareDialogSucceeded(shared));
+        UnityEngine.Engine.nextFrame.Add(() => FacebookManager.RaiseShareDialogSucceeded(shared));
+    }
+
+    internal static void Reset()
+    {
+        loggedIn = false;
     }
 }

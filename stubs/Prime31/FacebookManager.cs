@@ -23,4 +23,10 @@ public static class FacebookManager
             shareDialogSucceededEvent(shared);
         }
     }
+
+    internal static void Reset()
+    {
+        preLoginSucceededEvent = null;
+        shareDialogSucceededEvent = null;
+    }
 }

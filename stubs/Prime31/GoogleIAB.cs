@@ -9,7 +9,7 @@ public static class GoogleIAB
     public static void init(string publicKey)
     {
         Debug.Log("GoogleIAB: init (stand-in, nothing is ever paid)");
-        Prime31.PluginEvents.Later(GoogleIABManager.RaiseBillingSupported);
+        UnityEngine.Engine.nextFrame.Add(GoogleIABManager.RaiseBillingSupported);
     }
 
     // Answers with no purchases and one entry per product asked, which knows only its id.
@@ -20,7 +20,7 @@ public static class GoogleIAB
         {
             infos.Add(new GoogleSkuInfo { productId = sku, title = sku, description = sku, price = "-" });
         }
-        Prime31.PluginEvents.Later(() => GoogleIABManager.RaiseQueryInventorySucceeded(new List<GooglePurchase>(), infos));
+        UnityEngine.Engine.nextFrame.Add(() => GoogleIABManager.RaiseQueryInventorySucceeded(new List<GooglePurchase>(), infos));
     }
 
     public static void purchaseProduct(string sku)

@@ -38,4 +38,12 @@ public static class GoogleIABManager
             queryInventorySucceededEvent(purchases, skus);
         }
     }
+
+    internal static void Reset()
+    {
+        billingSupportedEvent = null;
+        billingNotSupportedEvent = null;
+        purchaseSucceededEvent = null;
+        queryInventorySucceededEvent = null;
+    }
 }

@@ -17,7 +17,7 @@ public static class TwitterAndroid
         loggedIn = true;
         Debug.Log("TwitterAndroid: logged in");
         // The local session has no account name.
-        Prime31.PluginEvents.Later(() => TwitterManager.RaiseLoginSucceeded(""));
+        UnityEngine.Engine.nextFrame.Add(() => TwitterManager.RaiseLoginSucceeded(""));
     }
 
     public static bool isLoggedIn()
@@ -28,6 +28,11 @@ public static class TwitterAndroid
     public static void postStatusUpdate(string status)
     {
         Debug.Log("TwitterAndroid: would tweet \"" + status + "\"");
-        Prime31.PluginEvents.Later(() => TwitterManager.RaiseTweetSheetCompleted(true));
+        UnityEngine.Engine.nextFrame.Add(() => TwitterManager.RaiseTweetSheetCompleted(true));
+    }
+
+    internal static void Reset()
+    {
+        loggedIn = false;
     }
 }

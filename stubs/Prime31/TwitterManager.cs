@@ -21,4 +21,10 @@ public static class TwitterManager
             tweetSheetCompletedEvent(succeeded);
         }
     }
+
+    internal static void Reset()
+    {
+        loginSucceededEvent = null;
+        tweetSheetCompletedEvent = null;
+    }
 }

@@ -53,6 +53,12 @@ namespace UnityEngine
             quit = false;
             Time.Reset();
             Input.EndFrame();
+            // The plugins' sessions and listeners belong to the run too.
+            FacebookManager.Reset();
+            FacebookAndroid.Reset();
+            TwitterManager.Reset();
+            TwitterAndroid.Reset();
+            GoogleIABManager.Reset();
         }
 
         internal static MethodInfo Find(Type type, string name)
@@ -99,30 +105,34 @@ namespace UnityEngine
         }
 
         /// <summary>Brings the behaviours of an object and its children in line with their active and enabled state.</summary>
-        internal static void Refresh(GameObject go, bool children = true)
+        internal static void Refresh(GameObject go)
         {
-            bool on = go.activeInHierarchy;
             foreach (Component c in go.components.ToArray())
+                if (c is Behaviour b)
+                    Refresh(b);
+            foreach (Transform child in go.transform.children.ToArray())
+                Refresh(child.gameObject);
+        }
+
+        /// <summary>Awake once the object is active, then OnEnable or OnDisable as the behaviour turns on or off.</summary>
+        internal static void Refresh(Behaviour b)
+        {
+            if (b.destroyed)
+                return;
+            bool on = b.gameObject.activeInHierarchy;
+            if (on && !b.awoken)
             {
-                if (!(c is Behaviour b) || b.destroyed)
-                    continue;
-                if (on && !b.awoken)
-                {
-                    b.awoken = true;
-                    Message(b, "Awake");
-                }
-                bool want = on && b.enabled && !b.destroyed;
-                if (want != b.switchedOn)
-                {
-                    b.switchedOn = want;
-                    Message(b, want ? "OnEnable" : "OnDisable");
-                    if (!want && !go.activeInHierarchy)
-                        coroutines.RemoveAll(co => co.owner == b);
-                }
+                b.awoken = true;
+                Message(b, "Awake");
             }
-            if (children)
-                foreach (Transform child in go.transform.children.ToArray())
-                    Refresh(child.gameObject);
+            bool want = on && b.enabled && !b.destroyed;
+            if (want != b.switchedOn)
+            {
+                b.switchedOn = want;
+                Message(b, want ? "OnEnable" : "OnDisable");
+                if (!want && !b.gameObject.activeInHierarchy)
+                    coroutines.RemoveAll(co => co.owner == b);
+            }
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
@@ -256,7 +266,9 @@ namespace UnityEngine
                 foreach (Transform child in go.transform.children.ToArray())
                     Kill(child.gameObject);
                 go.active = false;
-                Refresh(go, false);
+                foreach (Component c in go.components.ToArray())
+                    if (c is Behaviour b)
+                        Refresh(b);
                 foreach (Component c in go.components.ToArray())
                     Kill(c);
                 if (go.transform.parent != null)

@@ -159,7 +159,8 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
-            Engine.Refresh(this, false);
+            if (c is Behaviour b)
+                Engine.Refresh(b);
             return c;
         }
 
@@ -301,7 +302,7 @@ namespace UnityEngine
                 if (isEnabled == value)
                     return;
                 isEnabled = value;
-                Engine.Refresh(go, false);
+                Engine.Refresh(this);
             }
         }
     }

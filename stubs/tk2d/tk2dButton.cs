@@ -35,7 +35,7 @@ public class tk2dButton : MonoBehaviour
         {
             pressed = true;
             restScale = transform.localScale;
-            transform.localScale = restScale * targetScale;
+            transform.localScale = new Vector3(restScale.x * targetScale, restScale.y * targetScale, restScale.z);
             Show(downName);
         }
         else if (pressed && Input.GetMouseButton(0))

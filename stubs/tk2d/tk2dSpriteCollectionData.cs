@@ -1,5 +1,5 @@
 // Stand-in for 2D Toolkit's sprite collections: a collection is read from a text file under Resources/
-// (one sprite a line, "name width height"; lines starting with # are comments) and holds its sprites in order.
+// (one sprite a line, "name width height"; lines starting with # are comments), loaded by tk2dSystem by name.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
