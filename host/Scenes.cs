@@ -7,18 +7,18 @@ using UnityEngine;
 
 namespace Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static void Register()
         {
             Engine.RegisterScene(GameConfig.applicationLevelIndex, "Application", Application);
             Engine.RegisterScene(GameConfig.splashLevelIndex, "Splash", Splash);
             Engine.RegisterScene(GameConfig.menuLevelIndex, GameConfig.menuLevelName, Menu);
-            Engine.RegisterScene(GameConfig.worldLevelIndex, GameConfig.worldLevelName, () => { });
-            Engine.RegisterScene(GameConfig.freeLevelIndex, GameConfig.freeLevelName, () => { });
-            Engine.RegisterScene(GameConfig.gameLevelIndex, GameConfig.inGameLevelName, () => { });
-            Engine.RegisterScene(GameConfig.successLevelIndex, "Success", () => { });
-            Engine.RegisterScene(GameConfig.storeLevelIndex, "Store", () => { });
+            Engine.RegisterScene(GameConfig.worldLevelIndex, GameConfig.worldLevelName, World);
+            Engine.RegisterScene(GameConfig.freeLevelIndex, GameConfig.freeLevelName, FreeMode);
+            Engine.RegisterScene(GameConfig.gameLevelIndex, GameConfig.inGameLevelName, MainScene);
+            Engine.RegisterScene(GameConfig.successLevelIndex, "Success", Success);
+            Engine.RegisterScene(GameConfig.storeLevelIndex, "Store", Store);
         }
 
         /// <summary>An object built inactive, so that its references are set before Awake, as a scene file's are.</summary>
