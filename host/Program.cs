@@ -143,6 +143,8 @@ namespace Host
                 int order = 0;
                 if (go.GetComponent<tk2dTextMesh>() is tk2dTextMesh text)
                 {
+                    if (text.ShownText.Length == 0)
+                        continue;
                     what = "text \"" + text.ShownText.Replace("\n", "\\n") + "\"";
                     order = text.SortingOrder;
                 }

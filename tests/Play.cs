@@ -32,9 +32,39 @@ namespace Tests
             return Engine.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
         }
 
-        protected static void Tap(string name)
+        /// <summary>Taps an object and lets the game answer (menu buttons act after half a second, dialogs slide in 0.3 s).</summary>
+        protected static void Tap(string name, float wait = 1f)
         {
             Program.Run("tap " + name);
+            Program.Wait(wait);
+        }
+
+        /// <summary>What the game prints while an action runs.</summary>
+        protected static string Output(Action action)
+        {
+            TextWriter was = Console.Out;
+            StringWriter output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(was);
+            }
+            return output.ToString();
+        }
+
+        /// <summary>Whether the dialog of that name is on screen (buttons may share a dialog's name).</summary>
+        protected static bool Shown(string dialog)
+        {
+            return Engine.objects.Any(o => o.name == dialog && o.activeInHierarchy && o.GetComponent<Scripts.DataLayer.Dialog.Dialog>() != null);
+        }
+
+        protected static T Component<T>(string name) where T : Component
+        {
+            return Find(name).GetComponent<T>();
         }
 
         public void Dispose()

@@ -252,6 +252,8 @@ namespace UnityEngine
 
         public void Stop()
         {
+            if (isPlaying)
+                Console.WriteLine("sound " + clip.name + " stopped");
             endsAt = 0f;
         }
 
