@@ -230,6 +230,11 @@ namespace UnityEngine
                 Advance(co);
             }
             coroutines.RemoveAll(co => co.done || !co.owner);
+            GUILayout.shown.Clear();
+            foreach (MonoBehaviour b in live)
+                if (Alive(b) && b.enabled)
+                    Call(b, "OnGUI", null, true);
+            GUILayout.pressed = null;
             Visibility.Check();
             EndOfFrame();
         }
