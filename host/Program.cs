@@ -160,6 +160,8 @@ namespace Host
                 }
                 if (what == null)
                     continue;
+                if (Mathf.Abs(go.transform.lossyScale.x - 1f) > 0.005f)
+                    what += " scale " + go.transform.lossyScale.x.ToString("0.##", CultureInfo.InvariantCulture);
                 Vector3 p = cam == null ? go.transform.position : cam.WorldToScreenPoint(go.transform.position);
                 bool tappable = go.GetComponent<BoxCollider>() is BoxCollider b && b.enabled;
                 rows.Add(Tuple.Create(order, -go.transform.position.z, string.Format(CultureInfo.InvariantCulture, "{0,3} {1} {2} at ({3:0},{4:0}){5}",

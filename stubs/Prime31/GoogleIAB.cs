@@ -1,5 +1,5 @@
 // Stand-in for the Prime31 Google Play billing plugin's calls: billing is supported, the inventory
-// holds no purchases, and no purchase is ever paid.
+// holds no purchases nor product details, and no purchase is ever paid.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,15 +12,11 @@ public static class GoogleIAB
         UnityEngine.Engine.nextFrame.Add(GoogleIABManager.RaiseBillingSupported);
     }
 
-    // Answers with no purchases and one entry per product asked, which knows only its id.
+    // Answers with no purchases and no product details: the stand-in's store lists no products, so it knows no
+    // title or price for the ones asked.
     public static void queryInventory(string[] skus)
     {
-        List<GoogleSkuInfo> infos = new List<GoogleSkuInfo>();
-        foreach (string sku in skus)
-        {
-            infos.Add(new GoogleSkuInfo { productId = sku, title = sku, description = sku, price = "-" });
-        }
-        UnityEngine.Engine.nextFrame.Add(() => GoogleIABManager.RaiseQueryInventorySucceeded(new List<GooglePurchase>(), infos));
+        UnityEngine.Engine.nextFrame.Add(() => GoogleIABManager.RaiseQueryInventorySucceeded(new List<GooglePurchase>(), new List<GoogleSkuInfo>()));
     }
 
     public static void purchaseProduct(string sku)
