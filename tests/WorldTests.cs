@@ -19,8 +19,7 @@ namespace Tests
             BootToMenu();
             for (int i = 0; i < stars.Length; i++)
                 PlayerPrefOperations.SaveToPlayerPrefsTheme(i + 1, (i + 1) / 5, 100 + 10 * i, 0, 0, stars[i], i, coins, 0);
-            Tap("Adventure");
-            Program.Wait(1f);
+            TapAndWait("Adventure");
             Assert.Equal(GameConfig.worldLevelName, Application.loadedLevelName);
         }
 
@@ -39,6 +38,12 @@ namespace Tests
         static string Text(string dialog, string name)
         {
             return Find(dialog).GetComponentsInChildren<tk2dTextMesh>().Last(t => t.name == name).text;
+        }
+
+        /// <summary>What a text of the bar shows: the coins (TextMeshPrefab) or the completion (TextMeshYellowPrefab).</summary>
+        static string Bar(string prefab)
+        {
+            return Find(prefab + "(Clone)").GetComponent<tk2dTextMesh>().text;
         }
 
         static void TapAndWait(string name, float seconds = 1f)
@@ -64,8 +69,8 @@ namespace Tests
             Vector3 level = Level(3).transform.position, character = Find("Character").transform.position;
             Assert.Equal(level.x, character.x);
             Assert.InRange(character.y - level.y, 0.06f * H - 0.5f, 0.09f * H + 0.5f);
-            Assert.Equal("5% Completed!", Find("TextMeshYellowPrefab(Clone)").GetComponent<tk2dTextMesh>().text);
-            Assert.Equal("250", Find("TextMeshPrefab(Clone)").GetComponent<tk2dTextMesh>().text);
+            Assert.Equal("5% Completed!", Bar("TextMeshYellowPrefab"));
+            Assert.Equal("250", Bar("TextMeshPrefab"));
         }
 
         [Fact]
@@ -152,10 +157,10 @@ namespace Tests
             Assert.Contains("sound ThemeUnlocked", output.ToString());
             Assert.NotNull(Find("ThemeUnlocked"));
             // The coins count down from 700 to 200 on the bar.
-            int shown = int.Parse(Find("TextMeshPrefab(Clone)").GetComponent<tk2dTextMesh>().text);
+            int shown = int.Parse(Bar("TextMeshPrefab"));
             Assert.InRange(shown, 201, 699);
             Program.Wait(1f);
-            Assert.Equal("200", Find("TextMeshPrefab(Clone)").GetComponent<tk2dTextMesh>().text);
+            Assert.Equal("200", Bar("TextMeshPrefab"));
             Assert.Equal("LevelOpen", Material(Level(6), "Level"));
             Assert.Equal(200, PlayerPrefOperations.GetScore());
             Assert.Equal(1, PlayerPrefOperations.ReadPlayerPrefsForTheme().maxUnlockedTheme);
