@@ -19,7 +19,7 @@ namespace Tests
             BootToMenu();
             for (int i = 0; i < stars.Length; i++)
                 PlayerPrefOperations.SaveToPlayerPrefsTheme(i + 1, (i + 1) / 5, 100 + 10 * i, 0, 0, stars[i], i, coins, 0);
-            TapAndWait("Adventure");
+            Tap("Adventure");
             Assert.Equal(GameConfig.worldLevelName, Application.loadedLevelName);
         }
 
@@ -44,12 +44,6 @@ namespace Tests
         static string Bar(string prefab)
         {
             return Find(prefab + "(Clone)").GetComponent<tk2dTextMesh>().text;
-        }
-
-        static void TapAndWait(string name, float seconds = 1f)
-        {
-            Tap(name);
-            Program.Wait(seconds);
         }
 
         [Fact]
@@ -85,10 +79,10 @@ namespace Tests
             Program.Run("swipe 0 -600");
             Program.Wait(1f);
             Assert.True(foreground.position.y < -1000f);
-            TapAndWait("Back");
+            Tap("Back");
             Assert.Equal(GameConfig.menuLevelName, Application.loadedLevelName);
             Program.Wait(4f);
-            TapAndWait("Adventure");
+            Tap("Adventure");
             Program.Run("back");
             Program.Wait(1f);
             Assert.Equal(GameConfig.menuLevelName, Application.loadedLevelName);
@@ -98,14 +92,14 @@ namespace Tests
         public void FirstLevelShowsTheCastleDialogWhichClosesAndStartsTheLevel()
         {
             World(0);
-            TapAndWait("1");
+            Tap("1");
             Assert.Equal("The Castle", Text("Level Start World", "Title"));
             Assert.Equal(Snippets.openLevelDialogTexts[0], Text("Level Start World", "Message"));
             Assert.Equal("theme_01", Find("Pair").GetComponent<tk2dSprite>().CurrentSprite.name);
-            TapAndWait("CloseDialog");
+            Tap("CloseDialog");
             Assert.Null(Find("Level Start World"));
-            TapAndWait("1");
-            TapAndWait("Next");
+            Tap("1");
+            Tap("Next");
             Assert.Equal(GameConfig.inGameLevelName, Application.loadedLevelName);
             Assert.Equal(0, GameSession.worldProperties.selectedLevel);
         }
@@ -114,7 +108,7 @@ namespace Tests
         public void BackClosesTheOpenDialogAndStaysOnTheMap()
         {
             World(0);
-            TapAndWait("1");
+            Tap("1");
             Program.Run("back");
             Program.Wait(1f);
             Assert.Null(Find("Level Start World"));
@@ -125,12 +119,12 @@ namespace Tests
         public void LockedLevelIsRefusedAndAFinishedOneIsReplayedWithItsScoreTakenFromTheTotal()
         {
             World(250, 2);
-            TapAndWait("4");
+            Tap("4");
             Assert.NotNull(Find("Locked Level"));
-            TapAndWait("CloseDialog");
-            TapAndWait("1");
+            Tap("CloseDialog");
+            Tap("1");
             Assert.Equal("100", Text("Opened Level", "Score"));
-            TapAndWait("Next");
+            Tap("Next");
             Assert.Equal(GameConfig.inGameLevelName, Application.loadedLevelName);
             Assert.Equal(150, GameSession.worldProperties.totalScore);
         }
@@ -139,7 +133,7 @@ namespace Tests
         public void UnlockingTheNextThemeTakesItsPriceSavesItAndOpensItsLevel()
         {
             World(700, 3, 3, 3, 3, 3);
-            TapAndWait("6");
+            Tap("6");
             Assert.Equal("Forest of Mystery", Text("UnlockTheme", "ThemeName"));
             Assert.Equal("500", Text("UnlockTheme", "CoinValue"));
             StringWriter output = new StringWriter();
@@ -147,7 +141,7 @@ namespace Tests
             Console.SetOut(output);
             try
             {
-                TapAndWait("Unlock", 1.5f);
+                Tap("Unlock", 1.5f);
             }
             finally
             {
@@ -170,11 +164,11 @@ namespace Tests
         public void UnlockingWithoutEnoughCoinsOffersTheStore()
         {
             World(300, 3, 3, 3, 3, 3);
-            TapAndWait("6");
-            TapAndWait("Unlock", 1.5f);
+            Tap("6");
+            Tap("Unlock", 1.5f);
             Assert.Null(Find("UnlockTheme"));
             Assert.Equal("300", Text("BuyCoins", "CoinValue"));
-            TapAndWait("OpenStore");
+            Tap("OpenStore");
             Assert.Equal(GameConfig.storeLevelIndex, Application.loadedLevel);
             Assert.Equal(0, PlayerPrefOperations.ReadPlayerPrefsForTheme().maxUnlockedTheme);
         }
