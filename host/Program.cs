@@ -148,7 +148,8 @@ namespace Host
                 }
                 else if (go.GetComponent<tk2dBaseSprite>() is tk2dBaseSprite sprite)
                 {
-                    what = "sprite " + (sprite.CurrentSprite == null ? "-" : sprite.CurrentSprite.name) + (sprite.color.a < 1f ? " alpha " + sprite.color.a.ToString("0.##", CultureInfo.InvariantCulture) : "");
+                    what = "sprite " + (sprite.CurrentSprite == null ? "-" : sprite.CurrentSprite.name) + (sprite.color.a < 1f ? " alpha " + sprite.color.a.ToString("0.##", CultureInfo.InvariantCulture) : "")
+                        + (sprite is tk2dTiledSprite tiled ? " width " + (tiled.dimensions.x * go.transform.lossyScale.x).ToString("0", CultureInfo.InvariantCulture) : "");
                     order = sprite.SortingOrder;
                 }
                 else if (go.GetComponent<Renderer>() is Renderer r && r.enabled)
