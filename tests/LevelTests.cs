@@ -93,6 +93,28 @@ namespace Tests
         }
 
         [Fact]
+        public void EveryThemeLevelFillsItsFormationWithPairsTheThemeHasFacesFor()
+        {
+            for (int theme = 0; theme < 8; theme++)
+            {
+                string name = "Theme" + theme;
+                XMLNode root = new XMLParser().Parse(Resources.Load<TextAsset>("Levels/" + name + "/" + name).text);
+                int faces = tk2dSystem.LoadResourceByName<tk2dSpriteCollectionData>(name).Count - 2;
+                XMLNodeList levels = root.GetNodeList("theme>0>levels>0>level");
+                Assert.Equal(5, levels.Count);
+                foreach (XMLNode level in levels)
+                {
+                    Func<string, int> value = key => int.Parse(level.GetValue("@" + key));
+                    int tiles = value("tiles"), specials = value("bombs") + value("potion") + value("flipall");
+                    Assert.Equal(tiles, level.GetValue("@formation").Split(':').Sum(int.Parse));
+                    Assert.All(new[] { "bombs", "potion", "flipall" }, k => Assert.Equal(0, value(k) % 2));
+                    Assert.Equal(0, tiles % 2);
+                    Assert.InRange((tiles - specials) / 2, 1, faces);
+                }
+            }
+        }
+
+        [Fact]
         public void LevelOpensFaceDownWithTheStartDialogAndOKStartsTheClock()
         {
             StartLevel(0);
