@@ -4,8 +4,50 @@ using Xunit;
 
 namespace Tests
 {
-    public class SocialAndSampleTests : Play
+    public class SoundSocialAndSampleTests : Play
     {
+        [Fact]
+        public void MenuMusicPlaysItsIntroOnceThenLoopsAcrossMenuScenesAndALevelHasItsOwn()
+        {
+            string menu = Output(() =>
+            {
+                BootToMenu();
+                Program.Wait(7f);
+                Tap("Adventure");
+            });
+            Assert.Equal(1, Count(menu, "sound MenuMusic\n"));
+            Assert.Equal(1, Count(menu, "sound MenuMusic (loop)"));
+            string level = Output(() =>
+            {
+                Tap("1");
+                Tap("Next");
+                Program.Wait(9f);
+            });
+            Assert.Equal(1, Count(level, "sound InGameMusic\n"));
+            Assert.Equal(1, Count(level, "sound InGameMusic (loop)"));
+            Assert.Contains("sound Button", level);
+        }
+
+        static int Count(string text, string line)
+        {
+            return System.Text.RegularExpressions.Regex.Matches(text.Replace("\r", ""), System.Text.RegularExpressions.Regex.Escape(line)).Count;
+        }
+
+        [Fact]
+        public void WithMusicOffNeitherMusicNorSoundsPlayAfterARestart()
+        {
+            Boot();
+            PlayerPrefOperations.SetMusic(false);
+            PlayerPrefs.Save();
+            string played = Output(() =>
+            {
+                BootToMenu();
+                Tap("Adventure");
+                Tap("1");
+            });
+            Assert.DoesNotContain("sound", played);
+        }
+
         [Fact]
         public void TweetLogsInFirstThenPosts()
         {
