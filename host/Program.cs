@@ -130,7 +130,7 @@ namespace Host
             return screen;
         }
 
-        /// <summary>What the screen shows: each active sprite, text and renderer with its sorting order and screen position.</summary>
+        /// <summary>What the screen shows: each active sprite, text and renderer in the camera's view with its sorting order and screen position.</summary>
         public static string Look()
         {
             Camera cam = Camera.main;
@@ -159,7 +159,7 @@ namespace Host
                     what = "renderer " + (r.sharedMaterial == null ? "-" : r.sharedMaterial.name);
                     order = r.sortingOrder;
                 }
-                if (what == null)
+                if (what == null || (cam != null && !Visibility.InView(go, cam.View())))
                     continue;
                 if (Mathf.Abs(go.transform.lossyScale.x - 1f) > 0.005f)
                     what += " scale " + go.transform.lossyScale.x.ToString("0.##", CultureInfo.InvariantCulture);

@@ -208,14 +208,7 @@ namespace UnityEngine
                 IMeshBounds mesh = go.GetComponent<IMeshBounds>();
                 if (mesh == null)
                     continue;
-                bool visible = false;
-                if (go.activeInHierarchy)
-                {
-                    Bounds b = mesh.GetBounds();
-                    Vector3 s = go.transform.lossyScale, p = go.transform.TransformPoint(b.center);
-                    float hw = Mathf.Abs(b.size.x * s.x) * 0.5f, hh = Mathf.Abs(b.size.y * s.y) * 0.5f;
-                    visible = p.x + hw >= view.xMin && p.x - hw <= view.xMax && p.y + hh >= view.yMin && p.y - hh <= view.yMax;
-                }
+                bool visible = go.activeInHierarchy && InView(go, view);
                 if (visible != seen.Contains(go))
                 {
                     if (visible)
@@ -228,6 +221,18 @@ namespace UnityEngine
                 }
             }
             seen.RemoveWhere(go => go.destroyed);
+        }
+
+        /// <summary>Whether the bounds of the object's sprite, text or renderer meet the view.</summary>
+        internal static bool InView(GameObject go, Rect view)
+        {
+            IMeshBounds mesh = go.GetComponent<IMeshBounds>();
+            if (mesh == null)
+                return false;
+            Bounds b = mesh.GetBounds();
+            Vector3 s = go.transform.lossyScale, p = go.transform.TransformPoint(b.center);
+            float hw = Mathf.Abs(b.size.x * s.x) * 0.5f, hh = Mathf.Abs(b.size.y * s.y) * 0.5f;
+            return p.x + hw >= view.xMin && p.x - hw <= view.xMax && p.y + hh >= view.yMin && p.y - hh <= view.yMax;
         }
     }
 
