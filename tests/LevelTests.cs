@@ -274,9 +274,9 @@ namespace Tests
             StartLevel(3);
             PressOK();
             Func<string> board = () => string.Join(" ", Game.currentScene.tileList.Where(t => t.type == TileType.CARD)
-                .Select(t => Mathf.RoundToInt(t.tGameObject.transform.position.x) + "," + Mathf.RoundToInt(t.tGameObject.transform.position.y)));
+                .Select(t => Math.Round(t.tGameObject.transform.position.x) + "," + Math.Round(t.tGameObject.transform.position.y)));
             Func<string> slots = () => string.Join(" ", Game.currentScene.tileList
-                .Select(t => Mathf.RoundToInt(t.tGameObject.transform.position.x) + "," + Mathf.RoundToInt(t.tGameObject.transform.position.y)).OrderBy(p => p));
+                .Select(t => Math.Round(t.tGameObject.transform.position.x) + "," + Math.Round(t.tGameObject.transform.position.y)).OrderBy(p => p));
             string before = board(), slotsBefore = slots();
             string shown = Output(() =>
             {

@@ -17,23 +17,10 @@ namespace UnityEngine
         }
 
         public static Vector2 zero => new Vector2(0f, 0f);
-        public static Vector2 one => new Vector2(1f, 1f);
         public static Vector2 up => new Vector2(0f, 1f);
-        public static Vector2 down => new Vector2(0f, -1f);
-        public static Vector2 left => new Vector2(-1f, 0f);
-        public static Vector2 right => new Vector2(1f, 0f);
 
         public float sqrMagnitude => x * x + y * y;
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
-
-        public Vector2 normalized
-        {
-            get
-            {
-                float m = magnitude;
-                return m > 1e-5f ? this / m : zero;
-            }
-        }
 
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
         {
@@ -45,8 +32,6 @@ namespace UnityEngine
             return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
         }
 
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-        public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
@@ -98,20 +83,6 @@ namespace UnityEngine
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 
-        public Vector3 normalized
-        {
-            get
-            {
-                float m = magnitude;
-                return m > 1e-5f ? this / m : zero;
-            }
-        }
-
-        public void Normalize()
-        {
-            this = normalized;
-        }
-
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             return LerpUnclamped(a, b, Mathf.Clamp01(t));
@@ -123,8 +94,6 @@ namespace UnityEngine
         }
 
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 
         public static Vector3 Cross(Vector3 a, Vector3 b)
         {
@@ -174,14 +143,6 @@ namespace UnityEngine
         }
 
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
-
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            Vector3 n = axis.normalized;
-            double h = angle * Mathf.Deg2Rad * 0.5;
-            float s = (float)Math.Sin(h);
-            return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
-        }
 
         public static Quaternion Inverse(Quaternion q)
         {
@@ -285,26 +246,8 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1f, 1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
-        public static Color red => new Color(1f, 0f, 0f, 1f);
-        public static Color green => new Color(0f, 1f, 0f, 1f);
-        public static Color blue => new Color(0f, 0f, 1f, 1f);
-        public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
-        public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
 
-        public static Color Lerp(Color a, Color b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-        }
-
-        public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-        public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
         public static Color operator *(Color a, float d) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-        public static Color operator *(float d, Color a) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-        public static Color operator /(Color a, float d) => new Color(a.r / d, a.g / d, a.b / d, a.a / d);
 
         public static bool operator ==(Color a, Color b)
         {
@@ -343,11 +286,6 @@ namespace UnityEngine
         public float yMin => y;
         public float xMax => x + width;
         public float yMax => y + height;
-        public Vector2 position => new Vector2(x, y);
-        public Vector2 size => new Vector2(width, height);
-        public Vector2 center => new Vector2(x + width * 0.5f, y + height * 0.5f);
-
-        public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
 
         public static bool operator ==(Rect a, Rect b) => a.Equals(b);
         public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
@@ -383,7 +321,6 @@ namespace UnityEngine
         public Vector3 extents
         {
             get => _extents;
-            set => _extents = value;
         }
 
         public Vector3 size
@@ -395,32 +332,11 @@ namespace UnityEngine
         public Vector3 min
         {
             get => _center - _extents;
-            set => SetMinMax(value, max);
         }
 
         public Vector3 max
         {
             get => _center + _extents;
-            set => SetMinMax(min, value);
-        }
-
-        public void SetMinMax(Vector3 min, Vector3 max)
-        {
-            _extents = (max - min) * 0.5f;
-            _center = min + _extents;
-        }
-
-        public void Encapsulate(Vector3 p)
-        {
-            Vector3 lo = min, hi = max;
-            SetMinMax(new Vector3(Math.Min(lo.x, p.x), Math.Min(lo.y, p.y), Math.Min(lo.z, p.z)),
-                new Vector3(Math.Max(hi.x, p.x), Math.Max(hi.y, p.y), Math.Max(hi.z, p.z)));
-        }
-
-        public bool Contains(Vector3 p)
-        {
-            Vector3 lo = min, hi = max;
-            return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
         }
 
         public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
@@ -438,14 +354,10 @@ namespace UnityEngine
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
         public const float Epsilon = float.Epsilon;
-        public const float Infinity = float.PositiveInfinity;
 
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
-        public static float Asin(float f) => (float)Math.Asin(f);
-        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int i) => Math.Abs(i);
         public static float Min(float a, float b) => a < b ? a : b;
@@ -454,18 +366,15 @@ namespace UnityEngine
         public static int Max(int a, int b) => a > b ? a : b;
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static float Floor(float f) => (float)Math.Floor(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Round(float f) => (float)Math.Round(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-        public static int RoundToInt(float f) => (int)Math.Round(f);
 
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
 
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
 
@@ -491,14 +400,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random _rng = new System.Random();
-
-        // Reseeds the generator, e.g. for repeatable runs and tests.
-        public static void InitState(int seed)
-        {
-            _rng = new System.Random(seed);
-        }
-
-        public static float value => (float)_rng.NextDouble();
 
         // max is exclusive for ints, as in Unity.
         public static int Range(int min, int max) => max > min ? _rng.Next(min, max) : min;
