@@ -130,7 +130,7 @@ namespace Host
             return screen;
         }
 
-        /// <summary>What the screen shows: each active sprite, text and renderer with its sorting order and screen position.</summary>
+        /// <summary>What the screen shows: each active sprite, text and renderer in the camera's view with its sorting order and screen position.</summary>
         public static string Look()
         {
             Camera cam = Camera.main;
@@ -150,7 +150,8 @@ namespace Host
                 }
                 else if (go.GetComponent<tk2dBaseSprite>() is tk2dBaseSprite sprite)
                 {
-                    what = "sprite " + (sprite.CurrentSprite == null ? "-" : sprite.CurrentSprite.name) + (sprite.color.a < 1f ? " alpha " + sprite.color.a.ToString("0.##", CultureInfo.InvariantCulture) : "");
+                    what = "sprite " + (sprite.CurrentSprite == null ? "-" : sprite.CurrentSprite.name) + (sprite.color.a < 1f ? " alpha " + sprite.color.a.ToString("0.##", CultureInfo.InvariantCulture) : "")
+                        + (sprite is tk2dTiledSprite tiled ? " width " + (tiled.dimensions.x * go.transform.lossyScale.x).ToString("0", CultureInfo.InvariantCulture) : "");
                     order = sprite.SortingOrder;
                 }
                 else if (go.GetComponent<Renderer>() is Renderer r && r.enabled)
@@ -158,7 +159,7 @@ namespace Host
                     what = "renderer " + (r.sharedMaterial == null ? "-" : r.sharedMaterial.name);
                     order = r.sortingOrder;
                 }
-                if (what == null)
+                if (what == null || (cam != null && !Visibility.InView(go, cam.View())))
                     continue;
                 if (Mathf.Abs(go.transform.lossyScale.x - 1f) > 0.005f)
                     what += " scale " + go.transform.lossyScale.x.ToString("0.##", CultureInfo.InvariantCulture);
