@@ -78,23 +78,6 @@ namespace Tests
             get { return Find("Timer").GetComponent<Timer>(); }
         }
 
-        /// <summary>What the program prints while the action runs (sounds, particles, log lines).</summary>
-        static string Output(Action action)
-        {
-            TextWriter was = Console.Out;
-            StringWriter output = new StringWriter();
-            Console.SetOut(output);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(was);
-            }
-            return output.ToString();
-        }
-
         [Fact]
         public void EveryThemeLevelFillsItsFormationWithPairsTheThemeHasFacesFor()
         {

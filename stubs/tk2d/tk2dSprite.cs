@@ -11,44 +11,20 @@ public abstract class tk2dBaseSprite : MonoBehaviour, IMeshBounds
         UpperLeft, UpperCenter, UpperRight
     }
 
-    tk2dSpriteCollectionData collection;
-    int id;
-    Vector3 spriteScale = Vector3.one;
     public Color color = Color.white;
-    int sortingOrder;
-
-    internal tk2dSpriteCollectionData Collection
-    {
-        get { return collection; }
-        set { collection = value; }
-    }
-
-    internal int spriteId
-    {
-        get { return id; }
-        set { id = value; }
-    }
-
-    public Vector3 scale
-    {
-        get { return spriteScale; }
-        set { spriteScale = value; }
-    }
-
-    public int SortingOrder
-    {
-        get { return sortingOrder; }
-        set { sortingOrder = value; }
-    }
+    internal tk2dSpriteCollectionData Collection { get; set; }
+    internal int spriteId { get; set; }
+    public Vector3 scale { get; set; } = Vector3.one;
+    public int SortingOrder { get; set; }
 
     /// <summary>The shown sprite; null while the sprite has no collection or its id is out of range.</summary>
     public tk2dSpriteDefinition CurrentSprite
     {
         get
         {
-            if (collection == null || id < 0 || id >= collection.Count)
+            if (Collection == null || spriteId < 0 || spriteId >= Collection.Count)
                 return null;
-            return collection.spriteDefinitions[id];
+            return Collection.spriteDefinitions[spriteId];
         }
     }
 
@@ -59,8 +35,8 @@ public abstract class tk2dBaseSprite : MonoBehaviour, IMeshBounds
             Debug.LogError("SetSprite - no sprite " + newSpriteId + " in collection " + (newCollection == null ? "null" : newCollection.name));
             return;
         }
-        collection = newCollection;
-        id = newSpriteId;
+        Collection = newCollection;
+        spriteId = newSpriteId;
     }
 
     public void SetSprite(tk2dSpriteCollectionData newCollection, string spriteName)
@@ -76,13 +52,13 @@ public abstract class tk2dBaseSprite : MonoBehaviour, IMeshBounds
 
     public void SetSprite(string spriteName)
     {
-        SetSprite(collection, spriteName);
+        SetSprite(Collection, spriteName);
     }
 
     /// <summary>One sprite pixel to one screen pixel of the native resolution: the sprite's own scale back to one.</summary>
     public void MakePixelPerfect()
     {
-        spriteScale = Vector3.one;
+        scale = Vector3.one;
     }
 
     public void Build()

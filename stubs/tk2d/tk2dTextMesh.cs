@@ -8,11 +8,11 @@ public class tk2dTextMesh : MonoBehaviour, IMeshBounds
     internal const float GlyphWidth = 40f, GlyphHeight = 64f;
 
     string fullText = "";
-    int charLimit = 16;
-    TextAnchor textAnchor = TextAnchor.UpperLeft;
     public Color color = Color.white;
     public int textureGradient;
-    int sortingOrder;
+    public int maxChars { get; set; } = 16;
+    public TextAnchor anchor { get; set; } = TextAnchor.UpperLeft;
+    public int SortingOrder { get; set; }
 
     public string text
     {
@@ -20,28 +20,10 @@ public class tk2dTextMesh : MonoBehaviour, IMeshBounds
         set { fullText = value ?? ""; }
     }
 
-    public int maxChars
-    {
-        get { return charLimit; }
-        set { charLimit = value; }
-    }
-
-    public TextAnchor anchor
-    {
-        get { return textAnchor; }
-        set { textAnchor = value; }
-    }
-
-    public int SortingOrder
-    {
-        get { return sortingOrder; }
-        set { sortingOrder = value; }
-    }
-
     /// <summary>What the mesh shows: the text cut to maxChars characters.</summary>
     internal string ShownText
     {
-        get { return fullText.Length <= charLimit ? fullText : fullText.Substring(0, System.Math.Max(charLimit, 0)); }
+        get { return fullText.Length <= maxChars ? fullText : fullText.Substring(0, System.Math.Max(maxChars, 0)); }
     }
 
     public void Commit()
@@ -57,8 +39,8 @@ public class tk2dTextMesh : MonoBehaviour, IMeshBounds
         foreach (string line in lines)
             longest = System.Math.Max(longest, line.Length);
         Vector3 size = longest == 0 ? Vector3.zero : new Vector3(longest * GlyphWidth, lines.Length * GlyphHeight, 0f);
-        return new Bounds(new Vector3(Side(textAnchor, "Left", "Right") * size.x * 0.5f,
-            Side(textAnchor, "Lower", "Upper") * size.y * 0.5f, 0f), size);
+        return new Bounds(new Vector3(Side(anchor, "Left", "Right") * size.x * 0.5f,
+            Side(anchor, "Lower", "Upper") * size.y * 0.5f, 0f), size);
     }
 
     // 1 when the anchor sits on the low side (the box lies on the positive side of the origin), -1 on the high, 0 between.
