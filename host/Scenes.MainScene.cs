@@ -17,7 +17,7 @@ namespace Host
             ParticleSystem potion = Particles("PotionParticle", effects.transform);
             ParticleSystem bomb = Particles("BombParticle", effects.transform);
             tk2dSpriteCollectionData shared = tk2dSystem.LoadResourceByName<tk2dSpriteCollectionData>("Shared");
-            tk2dSpriteAnimation cartoon = new tk2dSpriteAnimation("CartoonBomb", new tk2dSpriteAnimationClip("Explode", 8f, false, shared,
+            tk2dSpriteAnimation cartoon = new tk2dSpriteAnimation("CartoonBomb", new tk2dSpriteAnimationClip("Explode", 8f, shared,
                 "cartoon_bomb_1", "cartoon_bomb_2", "cartoon_bomb_3", "cartoon_bomb_4"));
             tk2dTextMesh state = Text("StateText", -1240f);
             tk2dTextMesh dimensions = Text("Dimensions", -1300f);

@@ -13,15 +13,13 @@ public class tk2dSpriteAnimationClip
 
     internal readonly string name;
     internal readonly float fps;
-    internal readonly bool loop;
     internal readonly Frame[] frames;
 
     /// <summary>A clip showing the named sprites of one collection in turn.</summary>
-    internal tk2dSpriteAnimationClip(string name, float fps, bool loop, tk2dSpriteCollectionData collection, params string[] spriteNames)
+    internal tk2dSpriteAnimationClip(string name, float fps, tk2dSpriteCollectionData collection, params string[] spriteNames)
     {
         this.name = name;
         this.fps = fps;
-        this.loop = loop;
         frames = new Frame[spriteNames.Length];
         for (int i = 0; i < spriteNames.Length; i++)
         {
@@ -43,56 +41,26 @@ public class tk2dSpriteAnimation : UnityEngine.Object
         this.name = name;
         this.clips = clips;
     }
-
-    internal tk2dSpriteAnimationClip GetClipByName(string clipName)
-    {
-        foreach (tk2dSpriteAnimationClip clip in clips)
-            if (clip.name == clipName)
-                return clip;
-        return null;
-    }
 }
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
     public tk2dSpriteAnimation Library;
     public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
-    internal int DefaultClipId;
 
     tk2dSpriteAnimationClip current;
     float clipTime;
     int shownFrame = -1;
 
-    internal tk2dSpriteAnimationClip CurrentClip
-    {
-        get { return current; }
-    }
-
-    internal bool Playing
-    {
-        get { return current != null; }
-    }
-
-    /// <summary>Plays the library's default clip from its first frame.</summary>
+    /// <summary>Plays the library's first clip from its first frame.</summary>
     public void Play()
     {
-        if (Library == null || DefaultClipId < 0 || DefaultClipId >= Library.clips.Length)
+        if (Library == null || Library.clips.Length == 0)
         {
             Debug.LogError("tk2dSpriteAnimator - no default clip to play on " + name);
             return;
         }
-        Play(Library.clips[DefaultClipId]);
-    }
-
-    internal void Play(string clipName)
-    {
-        tk2dSpriteAnimationClip clip = Library == null ? null : Library.GetClipByName(clipName);
-        if (clip == null)
-        {
-            Debug.LogError("tk2dSpriteAnimator - no clip " + clipName + " on " + name);
-            return;
-        }
-        Play(clip);
+        Play(Library.clips[0]);
     }
 
     internal void Play(tk2dSpriteAnimationClip clip)
@@ -106,11 +74,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
             ShowFrame(0);
     }
 
-    internal void Stop()
-    {
-        current = null;
-    }
-
     void Update()
     {
         if (current == null)
@@ -119,13 +82,9 @@ public class tk2dSpriteAnimator : MonoBehaviour
         int frame = (int)(clipTime * current.fps);
         if (frame >= current.frames.Length)
         {
-            if (!current.loop)
-            {
-                ShowFrame(current.frames.Length - 1);
-                Finish();
-                return;
-            }
-            frame %= current.frames.Length;
+            ShowFrame(current.frames.Length - 1);
+            Finish();
+            return;
         }
         ShowFrame(frame);
     }
