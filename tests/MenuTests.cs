@@ -1,3 +1,4 @@
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -43,6 +44,12 @@ namespace Tests
         static string MusicIcon()
         {
             return Component<tk2dSprite>("Music").CurrentSprite.name;
+        }
+
+        /// <summary>The sorting order of a dialog's part.</summary>
+        static int Order(string dialog, string part)
+        {
+            return Engine.objects.First(o => o.name == dialog && o.GetComponent<Scripts.DataLayer.Dialog.Dialog>() != null).transform.Find(part).GetComponent<tk2dBaseSprite>().SortingOrder;
         }
 
         [Fact]
@@ -101,7 +108,8 @@ namespace Tests
             Tap("icon_settings");
             Tap("Credits");
             Assert.True(Shown("Credits"));
-            Tap("CloseDialog");
+            Assert.True(Order("Credits", "Background") > Order("Settings", "Store"));
+            Tap("CloseDialog 2");
             Assert.False(Shown("Credits"));
             Assert.True(Shown("Settings"));
             Tap("Credits");
@@ -123,15 +131,19 @@ namespace Tests
             PlayerPrefOperations.SavePurchasedBombCount(20);
             Tap("icon_settings");
             Tap("Reset");
-            Tap("CloseDialog");
+            Assert.True(Order("Reset", "Background") > Order("Settings", "Store"));
+            Tap("CloseDialog 2");
             Assert.Equal(700, PlayerPrefOperations.GetScore());
+            Assert.False(Shown("Reset"));
             Assert.True(Shown("Settings"));
             Tap("Reset");
             Tap("ResetOK");
             Assert.Equal(0, PlayerPrefOperations.GetScore());
             Assert.Equal(20, PlayerPrefOperations.GetPurchasedBombCount());
             Assert.Equal("Your progress has\nbeen reset!", Find("Custom").GetComponentInChildren<tk2dTextMesh>().text);
-            Tap("CloseDialog");
+            Assert.Equal("Done!", Find("Custom").transform.Find("Title").GetComponent<tk2dTextMesh>().ShownText);
+            Assert.True(Order("Custom", "Background") > Order("Reset", "ResetOK"));
+            Tap("CloseDialog 3");
             Assert.False(Shown("Custom"));
             Assert.False(Shown("Reset"));
             Assert.False(Shown("Settings"));

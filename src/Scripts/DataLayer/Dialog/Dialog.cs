@@ -44,6 +44,12 @@ namespace Scripts.DataLayer.Dialog {
         /// </summary>
         /// <param name="title">the title that will show user</param>
         public void SetTitle(string title) {
+            if (string.IsNullOrEmpty(title))
+                return;
+            tk2dTextMesh titleTextMesh = gameObject.transform.FindChild("Title").GetComponent<tk2dTextMesh>();
+            titleTextMesh.maxChars = title.Length;
+            titleTextMesh.text = title;
+            titleTextMesh.Commit();
         }
 
         
