@@ -1,5 +1,6 @@
-// The start program: does the engine's part for the game's scripts. It registers the scenes, loads scene 0, steps
-// frames of 1/60 s and reads commands from standard input (see README.md).
+// The start program: does the engine's part for the game's scripts. It registers the scenes, loads scene 0 (or,
+// given `samples`, the plugins' demo scene), steps frames of 1/60 s and reads commands from standard input (see
+// README.md).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,7 +18,7 @@ namespace Host
         {
             string prefs = Environment.GetEnvironmentVariable("GAME_PREFS") ?? "playerprefs.txt";
             Console.WriteLine("Player preferences: " + Path.GetFullPath(prefs) + " (set GAME_PREFS to use another file)");
-            Boot(prefs);
+            Boot(prefs, args.Length > 0 && args[0] == "samples" ? Scenes.samplesIndex : 0);
             string line;
             while (!Engine.quit && (line = Console.ReadLine()) != null)
             {
@@ -29,13 +30,13 @@ namespace Host
             return 0;
         }
 
-        /// <summary>Starts the game as the device would: the scenes of the build, then scene 0.</summary>
-        public static void Boot(string prefsFile)
+        /// <summary>Starts the game as the device would: the scenes of the build, then scene 0 (or the one given).</summary>
+        public static void Boot(string prefsFile, int first = 0)
         {
             Engine.Reset();
             PlayerPrefs.Use(prefsFile);
             Scenes.Register();
-            Engine.LoadNow(0);
+            Engine.LoadNow(first);
             Frames(1);
         }
 
@@ -61,7 +62,12 @@ namespace Host
             {
                 case "tap":
                     Vector3? at = ScreenPositionOf(w[1], w.Length > 2 ? int.Parse(w[2], inv) : 1);
-                    if (at == null)
+                    if (at == null && GUILayout.shown.Contains("[" + w[1] + "]"))
+                    {
+                        GUILayout.pressed = w[1];
+                        Frames(1);
+                    }
+                    else if (at == null)
                         Console.WriteLine("no active object named " + w[1]);
                     else
                         Click(at.Value);
@@ -159,17 +165,25 @@ namespace Host
                     what = "renderer " + (r.sharedMaterial == null ? "-" : r.sharedMaterial.name);
                     order = r.sortingOrder;
                 }
-                if (what == null || (cam != null && !Visibility.InView(go, cam.View())))
+                tk2dSpriteAnimator animator = go.GetComponent<tk2dSpriteAnimator>();
+                bool inView = cam == null || Visibility.InView(go, cam.View());
+                if (what == null || (!inView && animator == null))
                     continue;
                 if (Mathf.Abs(go.transform.lossyScale.x - 1f) > 0.005f)
                     what += " scale " + go.transform.lossyScale.x.ToString("0.##", CultureInfo.InvariantCulture);
+                Vector3 euler = go.transform.eulerAngles;
+                if (euler != Vector3.zero)
+                    what += string.Format(CultureInfo.InvariantCulture, " rotation ({0:0},{1:0},{2:0})", euler.x, euler.y, euler.z);
+                if (animator != null)
+                    what += " animator " + (animator.enabled ? "on" : "off") + (inView ? "" : " out of view");
                 Vector3 p = cam == null ? go.transform.position : cam.WorldToScreenPoint(go.transform.position);
                 bool tappable = go.GetComponent<BoxCollider>() is BoxCollider b && b.enabled;
                 rows.Add(Tuple.Create(order, -go.transform.position.z, string.Format(CultureInfo.InvariantCulture, "{0,3} {1} {2} at ({3:0},{4:0}){5}",
                     order, go.name, what, p.x, p.y, tappable ? " tappable" : "")));
             }
             var sorted = rows.OrderBy(r => r.Item1).ThenBy(r => r.Item2).Select(r => r.Item3);
-            return "scene " + Application.loadedLevel + " " + Application.loadedLevelName + "\n" + string.Join("\n", sorted) + "\n";
+            string gui = string.Concat(GUILayout.shown.Select(g => "gui " + g.Replace("\n", "\\n") + "\n"));
+            return "scene " + Application.loadedLevel + " " + Application.loadedLevelName + "\n" + string.Join("\n", sorted) + "\n" + gui;
         }
     }
 }

@@ -19,6 +19,8 @@ namespace Host
             Engine.RegisterScene(GameConfig.gameLevelIndex, GameConfig.inGameLevelName, MainScene);
             Engine.RegisterScene(GameConfig.successLevelIndex, "Success", Success);
             Engine.RegisterScene(GameConfig.storeLevelIndex, "Store", Store);
+            // Not in the build: the start program loads it only when given `samples`.
+            Engine.RegisterScene(samplesIndex, "Samples", Samples);
         }
 
         /// <summary>An object built inactive, so that its references are set before Awake, as a scene file's are.</summary>
