@@ -1,4 +1,3 @@
-using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -49,7 +48,7 @@ namespace Tests
         /// <summary>The sorting order of a dialog's part.</summary>
         static int Order(string dialog, string part)
         {
-            return Engine.objects.First(o => o.name == dialog && o.GetComponent<Scripts.DataLayer.Dialog.Dialog>() != null).transform.Find(part).GetComponent<tk2dBaseSprite>().SortingOrder;
+            return ShownDialog(dialog).transform.Find(part).GetComponent<tk2dBaseSprite>().SortingOrder;
         }
 
         [Fact]

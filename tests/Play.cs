@@ -57,9 +57,15 @@ namespace Tests
         }
 
         /// <summary>Whether the dialog of that name is on screen (buttons may share a dialog's name).</summary>
+        /// <summary>The shown dialog of that name, or null.</summary>
+        protected static GameObject ShownDialog(string dialog)
+        {
+            return Engine.objects.FirstOrDefault(o => o.name == dialog && o.activeInHierarchy && o.GetComponent<Scripts.DataLayer.Dialog.Dialog>() != null);
+        }
+
         protected static bool Shown(string dialog)
         {
-            return Engine.objects.Any(o => o.name == dialog && o.activeInHierarchy && o.GetComponent<Scripts.DataLayer.Dialog.Dialog>() != null);
+            return ShownDialog(dialog) != null;
         }
 
         protected static T Component<T>(string name) where T : Component
