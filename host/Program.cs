@@ -13,6 +13,7 @@ namespace Host
     public static class Program
     {
         public const float FrameTime = 1f / 60f;
+        const string Usage = "commands: tap NAME [N], click X Y, swipe DX DY, back, wait S, look, quit";
 
         public static int Main(string[] args)
         {
@@ -24,7 +25,8 @@ namespace Host
             {
                 if (line.Trim() == "quit")
                     break;
-                Run(line);
+                try { Run(line); }
+                catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException) { Console.WriteLine(Usage); }
             }
             PlayerPrefs.Save();
             return 0;
@@ -89,7 +91,7 @@ namespace Host
                     Console.Write(Look());
                     break;
                 default:
-                    Console.WriteLine("commands: tap NAME [N], click X Y, swipe DX DY, back, wait S, look, quit");
+                    Console.WriteLine(Usage);
                     break;
             }
         }
