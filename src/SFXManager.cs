@@ -57,11 +57,10 @@ public class SFXManager : MonoBehaviour {
 		}
 	}
 	
-	/// <summary>
-	/// Unlike PlaySound this ignores the on/off setting.
-	/// </summary>
 	private void PlaySingleSound( AudioClip clip ){
-		currentAudioSource.PlayOneShot( clip, 1.0f );
+		if ( isPlaying ) {
+			currentAudioSource.PlayOneShot( clip, 1.0f );
+		}
 	}
 	
 	public void PlayCardFlipSound(){
