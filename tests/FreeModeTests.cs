@@ -37,18 +37,6 @@ namespace Tests
             return Item(theme).transform.FindChild("Done").gameObject.activeSelf;
         }
 
-        static List<DORREVIKTile> Cards(string face)
-        {
-            return GameSession.inGameProperties.currentScene.tileList.Where(t => t.tileFG.name == face && t.tGameObject.activeSelf).ToList();
-        }
-
-        /// <summary>Taps a card as a player would: `tap 00_Front N`, N its place among the cards left.</summary>
-        static void TapCard(DORREVIKTile card)
-        {
-            int n = Engine.objects.Where(o => o.name == "00_Front" && o.activeInHierarchy).ToList().IndexOf(card.tGameObject) + 1;
-            Tap("00_Front " + n, 0f);
-        }
-
         /// <summary>Plays the level: OK, then each pair of faces in turn, then Next on the end dialog.</summary>
         static void Finish(params string[] pairs)
         {

@@ -38,25 +38,6 @@ namespace Tests
             get { return GameSession.inGameProperties; }
         }
 
-        static List<DORREVIKTile> Cards(string face)
-        {
-            return Game.currentScene.tileList.Where(t => t.tileFG.name == face && t.tGameObject.activeSelf).ToList();
-        }
-
-        /// <summary>Taps a card as a player would: `tap 00_Front N`, N its place among the cards left.</summary>
-        static void TapCard(DORREVIKTile card)
-        {
-            int n = Engine.objects.Where(o => o.name == "00_Front" && o.activeInHierarchy).ToList().IndexOf(card.tGameObject) + 1;
-            Tap("00_Front " + n, 0f);
-        }
-
-        static void Pair(string face)
-        {
-            List<DORREVIKTile> cards = Cards(face);
-            TapCard(cards[0]);
-            TapCard(cards[1]);
-        }
-
         static string Text(string name)
         {
             return Find(name).GetComponent<tk2dTextMesh>().text;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Host;
@@ -56,13 +57,13 @@ namespace Tests
             return output.ToString();
         }
 
-        /// <summary>Whether the dialog of that name is on screen (buttons may share a dialog's name).</summary>
         /// <summary>The shown dialog of that name, or null.</summary>
         protected static GameObject ShownDialog(string dialog)
         {
             return Engine.objects.FirstOrDefault(o => o.name == dialog && o.activeInHierarchy && o.GetComponent<Scripts.DataLayer.Dialog.Dialog>() != null);
         }
 
+        /// <summary>Whether the dialog of that name is on screen (buttons may share a dialog's name).</summary>
         protected static bool Shown(string dialog)
         {
             return ShownDialog(dialog) != null;
@@ -71,6 +72,26 @@ namespace Tests
         protected static T Component<T>(string name) where T : Component
         {
             return Find(name).GetComponent<T>();
+        }
+
+        /// <summary>The level's cards of that face still on the table.</summary>
+        protected static List<DORREVIKTile> Cards(string face)
+        {
+            return GameSession.inGameProperties.currentScene.tileList.Where(t => t.tileFG.name == face && t.tGameObject.activeSelf).ToList();
+        }
+
+        /// <summary>Taps a card as a player would: `tap 00_Front N`, N its place among the cards left.</summary>
+        protected static void TapCard(DORREVIKTile card)
+        {
+            int n = Engine.objects.Where(o => o.name == "00_Front" && o.activeInHierarchy).ToList().IndexOf(card.tGameObject) + 1;
+            Tap("00_Front " + n, 0f);
+        }
+
+        protected static void Pair(string face)
+        {
+            List<DORREVIKTile> cards = Cards(face);
+            TapCard(cards[0]);
+            TapCard(cards[1]);
         }
 
         public void Dispose()

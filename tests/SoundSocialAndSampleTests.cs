@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -49,11 +46,8 @@ namespace Tests
                 Tap("1");
                 Tap("Next");
                 Tap("OKButton", 0.5f);
-                // One matching pair: the first card and the other card of its face.
-                List<GameObject> cards = Engine.objects.Where(o => o.name == "00_Front" && o.activeInHierarchy).ToList();
-                Func<GameObject, string> face = c => GameSession.inGameProperties.currentScene.tileList.First(t => t.tGameObject == c).tileFG.name;
-                Tap("00_Front 1", 0f);
-                Tap("00_Front " + (cards.FindIndex(1, c => face(c) == face(cards[0])) + 1), 2f);
+                Pair("01");
+                Program.Wait(2f);
                 Assert.Equal(1, GameSession.worldProperties.totalScore);
             });
             Assert.DoesNotContain("sound", played);
