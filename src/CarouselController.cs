@@ -100,6 +100,9 @@ public class CarouselController : MonoBehaviour {
                     startPosition = Input.mousePosition;
                 }
             }
+        } else if (state == InputState.Begin && DetectInputEnd()) {
+            // Released before dragging started: coast from the speed reached so far.
+            state = InputState.End;
         } else if (state == InputState.Begin) {
             Vector2 swipeAcceleration = GetSwipeAcceleration();
             // In Begin the speed is in pixels per second. Drag switches to per-frame deltas, so

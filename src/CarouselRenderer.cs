@@ -85,9 +85,9 @@ public class CarouselRenderer : MonoBehaviour {
         playButton.transform.localScale = new Vector3(widthRatio, widthRatio, 1f);
 
         Vector3 backButtonPosizion = backButton.transform.position;
-        Vector3 spriteSize = backButton.CurrentSprite.GetBounds().size;
-        // Anchors the button to the bottom-left corner. This assumes the view spans -width/2 to
-        // width/2 around the origin.
+        Vector3 spriteSize = backButton.CurrentSprite.GetBounds().size * widthRatio;
+        // Anchors the button, by its scaled size, to the bottom-left corner. This assumes the view
+        // spans -width/2 to width/2 around the origin.
         backButtonPosizion.x = -screenWidth * 0.5f + spriteSize.x *0.5f;
         backButtonPosizion.y = -screenHeight * 0.5f + spriteSize.y *0.5f;
         backButton.transform.position = backButtonPosizion;

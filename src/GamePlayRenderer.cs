@@ -373,9 +373,8 @@ public class GamePlayRenderer : MonoBehaviour
 				int sceneSizeByPixel = 2073600; //size in the art dept.
 				float unitScaleLevel = Mathf.Sqrt ((float)deviceScreenSizeByPixel / sceneSizeByPixel);
 				foregroundImage.transform.localScale = new Vector3 (unitScaleLevel, unitScaleLevel, 1);
-				// This pins the foreground's top edge near the screen top. It uses the sprite's
-				// scale.y as its height.
-				foregroundImage.transform.position = Vector3.up*(screenHeight*0.5f-foregroundImage.scale.y*0.5f);
+				// This pins the foreground's top edge to the screen top, by its scaled height.
+				foregroundImage.transform.position = Vector3.up*(screenHeight*0.5f-foregroundImage.GetBounds().size.y*unitScaleLevel*0.5f);
 			} else if (GameSession.GetCurrentTheme () == 1) {
 				int deviceScreenSizeByPixel = screenWidth * screenHeight;
 				int sceneSizeByPixel = 2073600; //size in the art dept.

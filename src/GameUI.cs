@@ -137,7 +137,7 @@ public class GameUI : MonoBehaviour
         if (score != Mathf.CeilToInt(previousScore))
         {
             previousScore = Mathf.Lerp(previousScore, score, Time.smoothDeltaTime * 5.0f);
-            if (Mathf.CeilToInt(previousScore) == score)
+            if (Mathf.Abs(previousScore - score) < 1f)
             {
                 previousScore = score;
             }

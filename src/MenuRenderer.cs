@@ -114,8 +114,8 @@ public class MenuRenderer : MonoBehaviour {
                     break;
 
                 case MenuElementTypes.Facebook:
-                    item.Value.targetPosition = new Vector3(-screenWidth * 0.5f + item.Value.sprite.GetBounds().size.x * 0.5f ,
-                        -screenHeight * 0.5f + item.Value.sprite.GetBounds().size.y * 0.5f, 1);
+                    item.Value.targetPosition = new Vector3(-screenWidth * 0.5f + item.Value.sprite.GetBounds().size.x * shrinkFactor * 0.5f ,
+                        -screenHeight * 0.5f + item.Value.sprite.GetBounds().size.y * shrinkFactor * 0.5f, 1);
                     // Facebook sits in the bottom-left corner and enters from the left; all other
                     // items enter from the right.
                     item.Value.mGameObject.transform.localPosition = item.Value.targetPosition + shiftDistance * Vector3.left;
@@ -125,7 +125,7 @@ public class MenuRenderer : MonoBehaviour {
                     Vector3 settingsPos = new Vector3(screenWidth * 0.5f, -screenHeight * 0.5f, 0);
                     // The Settings sprite is read from a child object and inset by half its size
                     // so it sits fully inside the bottom-right corner.
-                    Vector3 size = item.Value.mGameObject.GetComponentInChildren<tk2dSprite>().GetBounds().size;
+                    Vector3 size = item.Value.mGameObject.GetComponentInChildren<tk2dSprite>().GetBounds().size * shrinkFactor;
                     settingsPos.x -= size.x * 0.5f;
                     settingsPos.y += size.y * 0.5f;
                     item.Value.targetPosition = settingsPos;

@@ -157,9 +157,9 @@ public class StoreRenderer : MonoBehaviour {
 		
 		// Moving right rounds at 75% of a slot and moving left at 25%, so the target leans toward
 		// the drag direction. At rest the item's screen side picks the rounding.
-		if(Mathf.Sign(storeInteraction.input.x) > 0) {
+		if(storeInteraction.input.x > 0) {
 			targetAngle = Snippets.LimitAngle(currentAngle + baseAngle * 0.75f);
-		} else if(Mathf.Sign(storeInteraction.input.x) < 0){
+		} else if(storeInteraction.input.x < 0){
 			targetAngle = Snippets.LimitAngle(currentAngle + baseAngle * 0.25f);
 		} else {
 			if(iapItems[target].transform.position.x > 0) {

@@ -14,10 +14,10 @@ public class SuccessSceneController : UnityEngine.MonoBehaviour {
 		UnityEngine.GameObject selectedGO = GetSelectedObject();
 		
 		if(selectedGO != null) {
-			if(selectedGO.name.Equals("Button")) {
+			if(selectedGO.name.Equals("Button") && !IsInvoking("LoadGameSelectionScreen")) {
 				currentSFXManager.PlayButtonSound();
 				
-				// Each release on the button schedules another load call.
+				// Once the load is scheduled, further releases on the button are ignored.
 				Invoke("LoadGameSelectionScreen", 0.5f);				
 			}
 		}

@@ -92,8 +92,9 @@ using UnityEngine;
             selectedObject = GetSelectedObject();
 
             // GetSelectedObject returns an object only on the release frame, so any other frame,
-            // or a release over empty space, feeds the swipe state machine.
-            if (!selectedObject)
+            // a release over empty space, or the release that ends a drag, feeds the swipe state
+            // machine.
+            if (!selectedObject || state == InputState.Drag)
             {
                 SwipeOperations();
             }
@@ -140,6 +141,11 @@ using UnityEngine;
                     if (!Application.isEditor)
                         lastTouchPosition = Input.touches[0].position;
                 }
+            }
+            else if (state == InputState.Begin && DetectInputEnd())
+            {
+                // Released before dragging started: coast from the speed reached so far.
+                state = InputState.End;
             }
             else if (state == InputState.Begin)
             {

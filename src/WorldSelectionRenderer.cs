@@ -133,15 +133,17 @@ using UnityEngine;
             // 2.
             float buttonScaleFactor = Mathf.Sqrt((float)realResArea / (float)baseResArea);
 
+            float left = -screenWidth * 0.5f;
             foreach (GameObject go in buttons)
             {
                 tk2dSprite selectedSprite = go.GetComponent<tk2dSprite>();
                 Vector3 position = go.transform.position;
-                Vector3 spriteSize = selectedSprite.CurrentSprite.GetBounds().size;
+                Vector3 spriteSize = selectedSprite.CurrentSprite.GetBounds().size * buttonScaleFactor;
 
-                // Every button gets the same bottom-left corner position, using its unscaled
-                // sprite size, and z = -1 puts it in front of the map.
-                position.x = -screenWidth * 0.5f + spriteSize.x * 0.5f;
+                // The buttons line up from the bottom-left corner, each beside the one before, by
+                // their scaled sprite size, and z = -1 puts them in front of the map.
+                position.x = left + spriteSize.x * 0.5f;
+                left += spriteSize.x;
                 position.y = -screenHeight * 0.5f + spriteSize.y * 0.5f;
                 position.z = -1f;
 
@@ -293,8 +295,8 @@ using UnityEngine;
 
         /// <summary>
         /// Starts the view at maxOpenedLevel. With themes of 20 and 15 levels and maxOpenedLevel
-        /// 27: 27 &gt; 20 adds theme 0's pages, then 7 / 15 = 0.47 is added. The fraction spans
-        /// only one page even in a longer theme. A count equal to the theme size gives 1.0.
+        /// 27: 27 &gt; 20 adds theme 0's pages, then 7 / 15 of theme 1's 2 pages = 0.93 is added.
+        /// A count equal to the theme size gives the theme's pages.
         /// </summary>
         private void InitializeSceenPosition()
         {
@@ -309,7 +311,7 @@ using UnityEngine;
                     continue;
                 }
 
-                scenePositionY += (float)Order / (float)GameSession.worldProperties.numberOfLevelsInThemes[i];
+                scenePositionY += (float)Order / (float)GameSession.worldProperties.numberOfLevelsInThemes[i] * lenghtOfThemes[i];
                 break;
             }
 
@@ -370,6 +372,10 @@ using UnityEngine;
                 {
                     currentPosition -= lenghtOfThemes[i];
                     colorIndex++;
+                }
+                else
+                {
+                    break;
                 }
             }
 
@@ -514,7 +520,7 @@ using UnityEngine;
                 // Within 0.2 pages, or already passed, the image sits at its own x. Between 0.2
                 // and 0.8 it slides out by (difference - 0.2) widths. Exactly 0.2 or 0.8, or
                 // farther, falls to the last branch. For x = -0.3, a difference of 0.5 gives -0.6
-                // widths and far gives -0.7.
+                // widths and far gives -1.3.
                 if (difference < imageDistanceMin)
                 {
                     position.x = imageTargets[i].x * realResolution.x;
@@ -526,7 +532,7 @@ using UnityEngine;
                 }
                 else
                 {
-                    float t = Mathf.Abs(imageTargets[i].x + 1f);
+                    float t = Mathf.Abs(imageTargets[i].x) + 1f;
                     position.x = direction * t * realResolution.x;
                 }
 

@@ -78,6 +78,10 @@ namespace Tests
         {
             BootToMenu();
             OpenCarousel();
+            // A tap on empty space, then one elsewhere, turn nothing: the first tap's release ends its swipe.
+            Program.Run("click 100 1500");
+            Program.Run("click 900 1700");
+            Assert.Equal(0f, Item(0).transform.position.x, 0);
             Program.Run("swipe -300 0");
             Assert.NotEqual(0f, Item(Front()).transform.position.x, 0);
             Program.Wait(3f);

@@ -92,6 +92,10 @@ namespace Tests
             Assert.All(cards.GroupBy(c => c.transform.position.y), row => Assert.Equal(4, row.Count()));
             foreach (string part in new[] { "TimeBar", "Timer_Green", "LeftCircle", "RightCircle", "Coin", "bomb", "oracle", "Notifier : Score", "Notifier : Bomb", "Notifier : Oracle" })
                 Assert.NotNull(Find(part));
+            // The Castle's foreground hangs from the top of the screen.
+            tk2dSprite foreground = Component<tk2dSprite>("Foreground");
+            float top = foreground.transform.position.y + foreground.GetBounds().size.y * foreground.transform.localScale.y * 0.5f;
+            Assert.Equal(Screen.height, Camera.main.WorldToScreenPoint(Vector3.up * top).y, 1f);
             Assert.Equal(SessionState.Start, Game.currentState);
             Assert.Equal("1 / 5", Text("LevelValue"));
             Assert.Equal("8", Text("CardCountValue"));

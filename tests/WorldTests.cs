@@ -72,6 +72,12 @@ namespace Tests
         {
             World(0);
             Transform foreground = Find("Foreground").transform;
+            float rest = foreground.position.y;
+            // A tap on empty map, then one elsewhere, scroll nothing: the first tap's release ends its swipe.
+            Program.Run("click 900 1000");
+            Program.Run("click 900 200");
+            Program.Wait(3f);
+            Assert.Equal(rest, foreground.position.y, 0.5f);
             Program.Run("swipe 0 600");
             Assert.True(foreground.position.y > 100f);
             Program.Wait(5f);
@@ -83,6 +89,10 @@ namespace Tests
             Assert.Equal(GameConfig.menuLevelName, Application.loadedLevelName);
             Program.Wait(4f);
             Tap("Adventure");
+            // A drag released over level 2 scrolls and opens nothing.
+            Program.Run("swipe 270 -400");
+            Program.Wait(1f);
+            Assert.Null(Find("Lightbox"));
             Program.Run("back");
             Program.Wait(1f);
             Assert.Equal(GameConfig.menuLevelName, Application.loadedLevelName);

@@ -284,6 +284,7 @@ namespace Scripts {
 
         public void OpenLightbox(int sortingOrder) {
             if(lightboxSemaphore == 0) {
+                CancelInvoke("DeactivateLightBox");
                 lightbox.gameObject.SetActive(true);
                 AnimationManager.FadeIn(lightbox.gameObject);
             }

@@ -338,6 +338,11 @@ namespace UnityEngine
         {
             Engine.invokes.RemoveAll(i => i.target == this);
         }
+
+        public bool IsInvoking(string methodName)
+        {
+            return Engine.invokes.Exists(i => i.target == this && i.method == methodName);
+        }
     }
 
     public class Transform : Component, IEnumerable

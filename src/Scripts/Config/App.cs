@@ -65,7 +65,7 @@ namespace Scripts.Config
             public const string IMAGE_LOGO = "http://tilegame.example/images/logo.png";
             public const string IMAGE_THEME_01_TILE = "http://tilegame.example/images/tile_theme_01.png";
             public const string IMAGE_THEME_02_TILE = "http://tilegame.example/images/tile_theme_02.png";
-            public const string IMAGE_THEME_03_TILE = "http://tilegame.example/images/tile_theme_02.png";
+            public const string IMAGE_THEME_03_TILE = "http://tilegame.example/images/tile_theme_03.png";
             public const string IMAGE_THEME_04_TILE = "http://tilegame.example/images/tile_theme_04.png";
             public const string IMAGE_THEME_05_TILE = "http://tilegame.example/images/tile_theme_05.png";
             public const string IMAGE_THEME_06_TILE = "http://tilegame.example/images/tile_theme_06.png";

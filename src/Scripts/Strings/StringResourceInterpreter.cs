@@ -22,7 +22,7 @@ namespace Scripts.Strings {
 		private void LoadContentXML () {
 			StringReader str_reader = null;
 			try {
-				// If the asset is missing, the cast or .text throws; the error is caught, levelXML
+				// If the asset is missing, the cast or .text throws; the error is logged, levelXML
 				// stays null, and every lookup returns String.Empty.
 				var textAsset = (TextAsset)Resources.Load(filePath, typeof(TextAsset));
 				str_reader = new StringReader(textAsset.text);
@@ -33,7 +33,7 @@ namespace Scripts.Strings {
 			}
 			
 			catch(Exception ex) {
-				Console.Write(ex.Message);
+				Debug.LogError(ex.Message);
 			}
 			
 			finally	{

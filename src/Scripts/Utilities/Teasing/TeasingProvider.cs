@@ -8,6 +8,7 @@ namespace Scripts.Utilities.Teasing {
 	public class TeasingProvider {
 
 		private static Dictionary<TeasingType, List<string>> teasingList;
+		private static System.Random random = new System.Random();
 
 		public TeasingProvider () {
 
@@ -24,9 +25,7 @@ namespace Scripts.Utilities.Teasing {
 				// A type with no entry throws, and an empty list makes Next(0) return 0, so
 				// indexing fails.
 				List<string> teasinglistByType = teasingList[type];
-				// A new Random is created on every call; calls within the same tick can return the
-				// same line.
-				int randomIndex = new System.Random().Next(teasinglistByType.Count);
+				int randomIndex = random.Next(teasinglistByType.Count);
 				return teasinglistByType[randomIndex];
 			}
 			return null;
@@ -37,8 +36,9 @@ namespace Scripts.Utilities.Teasing {
 		/// </summary>
 		/// <param name="type">Teasing type.</param>
 		public static List<string> GetTeasingsByType (TeasingType type) {
-			// This does not load the cache, so it returns null until GetRandomTeasingByType has
-			// run.
+			if (teasingList == null)
+				teasingList = XMLReader.CreateTeasingsFromXML();
+
 			if (teasingList != null) {
 				return teasingList[type];
 			}
