@@ -18,13 +18,10 @@ namespace Scripts.Utilities.Teasing {
 		/// </summary>
 		/// <param name="type">Teasing type.</param>
 		public static string GetRandomTeasingByType (TeasingType type) {
-			if (teasingList == null)
-				teasingList = XMLReader.CreateTeasingsFromXML();
-
-			if (teasingList != null) {
+			List<string> teasinglistByType = GetTeasingsByType(type);
+			if (teasinglistByType != null) {
 				// A type with no entry throws, and an empty list makes Next(0) return 0, so
 				// indexing fails.
-				List<string> teasinglistByType = teasingList[type];
 				int randomIndex = random.Next(teasinglistByType.Count);
 				return teasinglistByType[randomIndex];
 			}
