@@ -452,7 +452,7 @@ public class GamePlayRenderer : MonoBehaviour
         // With an 1800-unit play area (2400 * 0.75), 6 rows and a widest row of 5 on a 1536 width,
         // this gives 300 and 307, so the slot size is 300. An empty formation or a widest row of 0
         // divides by zero.
-        int baseScreenHeight = (int)((screenHeight * gamePlayArea) / (float)((slotCount)));
+        int baseScreenHeight = (int)(screenHeight * gamePlayArea / slotCount);
         int baseScreenWidth = (int)(screenWidth / (float)(maxSlotCountInlayout));
 
         if (restrictScaleToPOT)

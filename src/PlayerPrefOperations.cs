@@ -267,8 +267,7 @@ public static class PlayerPrefOperations
 			return finishedLevels;
 
 		} else {
-			String value = "000";
-			PlayerPrefs.SetString (gamePrefKeys [GamePreferences.Dones], value);
+			PlayerPrefs.SetString (gamePrefKeys [GamePreferences.Dones], "000");
 			return new bool[3];
 		}
 	}
@@ -406,8 +405,7 @@ public static class PlayerPrefOperations
 	{
 		string value = GetStringSafe (gamePrefKeys [GamePreferences.Dones]);
 		char[] done = value.ToCharArray ();
-		char newDone = '1';
-		done.SetValue (newDone, theme);
+		done.SetValue ('1', theme);
 		value = new string (done);
 		PlayerPrefs.SetString (gamePrefKeys [GamePreferences.Dones], value);
 		PlayerPrefs.Save ();
@@ -509,10 +507,8 @@ public static class PlayerPrefOperations
 	/// </summary>
 	private static  int GetIntSafe (string key)
 	{
-		int value;
 		if (PlayerPrefs.HasKey (key)) {
-			value = PlayerPrefs.GetInt (key);
-			return value;
+			return PlayerPrefs.GetInt (key);
 		}
 		PlayerPrefs.SetInt (key, 0);
 		return 0;
@@ -520,10 +516,8 @@ public static class PlayerPrefOperations
 
 	private static string GetStringSafe (string key)
 	{
-		string value;
 		if (PlayerPrefs.HasKey (key)) {
-			value = PlayerPrefs.GetString (key);
-			return value;
+			return PlayerPrefs.GetString (key);
 		}
 		PlayerPrefs.SetString (key, string.Empty);
 		return string.Empty;

@@ -135,26 +135,22 @@ public class SceneData
         {
             // Special tiles get a shared foreground sprite of their type, while cards get their
             // own foreground from the pool.
-            Bomb bg = new Bomb(SpritePool.AllocateTileBGSprite(), SpritePool.AllocateSharedSprite(TileType.BOMB));
-            tileList.Add(bg);
+            tileList.Add(new Bomb(SpritePool.AllocateTileBGSprite(), SpritePool.AllocateSharedSprite(TileType.BOMB)));
         }
 
         for (int i = 0; i < tilePotionCount; i++)
         {
-            Potion tP = new Potion(SpritePool.AllocateTileBGSprite(), SpritePool.AllocateSharedSprite(TileType.POTION));
-            tileList.Add(tP);
+            tileList.Add(new Potion(SpritePool.AllocateTileBGSprite(), SpritePool.AllocateSharedSprite(TileType.POTION)));
         }
 
         for (int i = 0; i < tileFlipAllCount; i++)
         {
-            FlipAll tFA = new FlipAll(SpritePool.AllocateTileBGSprite(), SpritePool.AllocateSharedSprite(TileType.FLIPALL));
-            tileList.Add(tFA);
+            tileList.Add(new FlipAll(SpritePool.AllocateTileBGSprite(), SpritePool.AllocateSharedSprite(TileType.FLIPALL)));
         }
 
         for (int i = 0; i < normalTileCount; i++)
         {
-            Card tC = new Card(SpritePool.AllocateTileBGSprite(), SpritePool.AllocateTileFGSprite());
-            tileList.Add(tC);
+            tileList.Add(new Card(SpritePool.AllocateTileBGSprite(), SpritePool.AllocateTileFGSprite()));
         }
 
         return tileList;

@@ -808,14 +808,13 @@ public static class SpritePool {
 		if (worldSpritePool == null)
 			CreateWorldSpritePool();
 		
-		GameObject gameObject = new GameObject();
+		GameObject spriteObject = new GameObject();
 		
 		// The name takes the form "I<theme>-<sprite>", for example "I2-5".
-		string name = "I" + themeIndex + "-" + spriteIndex;
-		gameObject.name = name;
+		spriteObject.name = "I" + themeIndex + "-" + spriteIndex;
 		
 		// Add tk2dSprite component
-		tk2dSprite sprite = gameObject.AddComponent<tk2dSprite>();
+		tk2dSprite sprite = spriteObject.AddComponent<tk2dSprite>();
 		sprite.SetSprite(worldSpritePool[themeIndex], spriteIndex);
 		sprite.MakePixelPerfect();
 		

@@ -121,9 +121,7 @@ public class StoreInteraction : MonoBehaviour {
 		}
 		tapPoint = storeCamera.camera.ScreenToWorldPoint(tapPoint);
 		
-		GameObject interactedObject_3d_Collider = GetInteractedObject3dCollider(tapPoint);
-		
-		return interactedObject_3d_Collider;
+		return GetInteractedObject3dCollider(tapPoint);
 	}
 	
 	private GameObject GetInteractedObject3dCollider(Vector3 interactionPoint){

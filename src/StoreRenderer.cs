@@ -172,9 +172,7 @@ public class StoreRenderer : MonoBehaviour {
 		// With 6 items baseAngle is 60; an angle of 100 gives ratio 1.67, so target 1. The wrap
 		// and modulo keep target within 0..Count-1.
 		float targetRatio = targetAngle / baseAngle;
-		int intTarget = (int)Mathf.FloorToInt(targetRatio);
-	   
-		target = intTarget;
+		target = Mathf.FloorToInt(targetRatio);
 		
 		if(target < 0) {
 			target += iapItems.Count;

@@ -81,9 +81,9 @@ using UnityEngine;
             {
                 // Ten levels per page, rounded up: 25 levels gives 2 + 1 = 3 pages, and 0 levels
                 // gives 0 pages.
-                int npages = 1 * GameSession.worldProperties.numberOfLevelsInThemes[i] / 10;
+                int npages = GameSession.worldProperties.numberOfLevelsInThemes[i] / GameConfig.levelPerPage;
 
-                if (GameSession.worldProperties.numberOfLevelsInThemes[i] % 10 != 0)
+                if (GameSession.worldProperties.numberOfLevelsInThemes[i] % GameConfig.levelPerPage != 0)
                 {
                     npages += 1;
                 }
@@ -106,7 +106,6 @@ using UnityEngine;
 
         private void DeployBackground(int screenWidth, int screenHeight) //Scales this image element to fit the screen resolution.
         {
-            Texture bgTexture = background.renderer.material.mainTexture;
             // Unity's default plane is 10 units wide and lies in XZ, so scale 0.1 * width makes it
             // exactly one screen wide, and Z scale sets the height.
             background.transform.localScale = new Vector3(screenWidth * 0.1f, 1f, screenHeight * 0.1f);
@@ -344,9 +343,7 @@ using UnityEngine;
         {
             // Not scaled by frame time, so input.y is applied as pages per frame. Past a limit the
             // position is eased back rather than clamped, so it can overshoot briefly.
-            float h = interactions.input.y / realResolution.y;
-
-            currentScenePosition += h;
+            currentScenePosition += interactions.input.y / realResolution.y;
 
             if (currentScenePosition < lowerLimitOfSwipe)
             {

@@ -96,9 +96,7 @@ public static class XMLReader
 
 		List<DialogData> gamePlayDialog = CreateDialogsFromXML (AppConfig.GamePlayDialogs);
 
-		SceneData sceneData = new SceneData (sceneProperties, gamePlayDialog);
-
-		return sceneData;
+		return new SceneData (sceneProperties, gamePlayDialog);
 	}
 
     public static Dictionary<TeasingType, List<string>> CreateTeasingsFromXML()
@@ -167,7 +165,7 @@ public static class XMLReader
                     foreach (XMLNode node in elementNodes)
                     {
                         string childElementName = node.GetValue("@name");
-                        Vector3 position = global::Scripts.Snippets.Snippets.StringToVector3(node.GetValue("@position"));
+                        Vector3 position = Snippets.StringToVector3(node.GetValue("@position"));
                         int order = Int32.Parse(node.GetValue("@order"));
                         minOrder = Mathf.Min(minOrder, order);
                         string parent = node.GetValue("@parent");
@@ -209,7 +207,7 @@ public static class XMLReader
                                 else if(isRightAligned){
                                     textMesh.anchor = TextAnchor.MiddleRight;
                                 }
-                                Vector3 size = global::Scripts.Snippets.Snippets.StringToVector3(node.GetValue("@size"));
+                                Vector3 size = Snippets.StringToVector3(node.GetValue("@size"));
                                 DialogEntityBuilder dialogText = new DialogEntityBuilder().WithType(t.Key)
                                     .WithName(childElementName).WithTextMesh(textMesh).WithGameObject(textMesh.gameObject).WithTextType(GetTextTypeByName(childElementName)).WithPosition(position)
                                     .WithScale(size).WithOrder(order).WithParent(parent);
@@ -258,7 +256,6 @@ public static class XMLReader
 
             XMLParser xmlParser = new XMLParser();
             XMLNode xmlNode = xmlParser.Parse(textAsset.text);
-            XMLNode themeNode = xmlNode.GetNode("theme>0");
             XMLNodeList levelList = xmlNode.GetNodeList("theme>0>levels>0>level");
             numberOfLevelsInThemes[i] = levelList.Count;
         }
@@ -329,8 +326,8 @@ public static class XMLReader
         {
             // Rows are the level count divided by 10, rounded up: 25 levels give 3 rows, 20 give
             // 2. One row adds one unit of height.
-            int rows = (1*GameSession.worldProperties.numberOfLevelsInThemes[i])/10;
-            if (GameSession.worldProperties.numberOfLevelsInThemes[i]%10 != 0)
+            int rows = GameSession.worldProperties.numberOfLevelsInThemes[i]/GameConfig.levelPerPage;
+            if (GameSession.worldProperties.numberOfLevelsInThemes[i]%GameConfig.levelPerPage != 0)
             {
                 rows++;
             }
@@ -352,7 +349,7 @@ public static class XMLReader
             {
                 XMLNode node = (XMLNode) levelNodes[i][j];
                 GameObject sprite = (GameObject) UnityEngine.Object.Instantiate((GameObject) Resources.Load("LevelObject"));
-                Vector3 position = global::Scripts.Snippets.Snippets.StringToVector3(node.GetValue("@position"))  + height*Vector3.up;
+                Vector3 position = Snippets.StringToVector3(node.GetValue("@position"))  + height*Vector3.up;
                 sprite.transform.position = position;
                 // Labels are one-based and run across all themes, so the first level of a theme
                 // after 25 levels reads "26".
@@ -376,7 +373,7 @@ public static class XMLReader
                 tk2dSprite sprite = SpritePool.AllocateWorldSprite(i, j);
                 GameObject imageObject = sprite.gameObject;
                 // Images get the same theme offset as the levels.
-                Vector3 position = global::Scripts.Snippets.Snippets.StringToVector3(node.GetValue("@position"))+ height * Vector3.up;
+                Vector3 position = Snippets.StringToVector3(node.GetValue("@position"))+ height * Vector3.up;
                 imageObject.transform.position = position;
                 imageObjects.Add(imageObject);
             }
@@ -385,9 +382,7 @@ public static class XMLReader
         nodeMapping.Add(WorldElements.Level,levelObjects);
         nodeMapping.Add(WorldElements.Image,imageObjects);
         nodeMapping.Add(WorldElements.Stars, stars);
-        WorldData worldData = new WorldData(nodeMapping);
-
-        return worldData;
+        return new WorldData(nodeMapping);
    }
 
     public static List<StoryData> CreateStoriesFromXML()
@@ -414,7 +409,7 @@ public static class XMLReader
                 // @order must be an integer or Int32.Parse throws.
                 buttonSprite.SortingOrder = Int32.Parse(buttonNode.GetValue("@order"));
                 buttonSprite.name = buttonNode.GetValue("@name");
-                buttonSprite.transform.position = global::Scripts.Snippets.Snippets.StringToVector3(buttonNode.GetValue("@position"));
+                buttonSprite.transform.position = Snippets.StringToVector3(buttonNode.GetValue("@position"));
             }
             XMLNodeList pagesList = storyNode.GetNodeList("Page");
             GameObject[] pageRoots = new GameObject[pagesList.Count];
@@ -433,7 +428,7 @@ public static class XMLReader
                     tk2dSprite sprite = SpritePool.AllocateStorySprite(xmlNode1.GetValue("@src"));
                     sprite.SortingOrder = Int32.Parse(xmlNode1.GetValue("@order"));
                     sprite.name = xmlNode1.GetValue("@name");
-                    sprite.transform.position = global::Scripts.Snippets.Snippets.StringToVector3(xmlNode1.GetValue("@position"));
+                    sprite.transform.position = Snippets.StringToVector3(xmlNode1.GetValue("@position"));
                     sprite.transform.parent = pageRoots[j].transform;
                 }
                 XMLNodeList textNodeList = pageNode.GetNodeList("text");

@@ -14,7 +14,7 @@ namespace Scripts.Menu
     /// </summary>
     public class MenuController : MonoBehaviour
     {
-        private List<global::Scripts.DataLayer.Dialog.Dialog> dialogPrefabs;
+        private List<Dialog> dialogPrefabs;
         private List<DialogData> menuDialogs;
         private ScreenRenderer screenRenderer;
         public Stack<MenuDisplayMode> modeStack = new Stack<MenuDisplayMode>();
@@ -188,7 +188,7 @@ namespace Scripts.Menu
         public void CloseAllDialogs()
         {
             var activeDialogs = dialogPrefabs.FindAll(d => d.gameObject.activeSelf == true);
-            foreach (global::Scripts.DataLayer.Dialog.Dialog data in activeDialogs)
+            foreach (Dialog data in activeDialogs)
             {
                 AnimationManager.MoveTile(data.gameObject, mainCamera.nativeResolutionHeight * 0.8f * Vector3.up, false);
                 StartCoroutine("DeactivateDialog", data);
@@ -197,7 +197,7 @@ namespace Scripts.Menu
             modeStack.Clear();
             modeStack.Push(MenuDisplayMode.Menu);
         }
-        private IEnumerator DeactivateDialog(global::Scripts.DataLayer.Dialog.Dialog dialog)
+        private IEnumerator DeactivateDialog(Dialog dialog)
         {
             yield return new WaitForSeconds(0.3f);
             screenRenderer.CloseLightbox();

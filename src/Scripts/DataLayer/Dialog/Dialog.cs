@@ -56,7 +56,7 @@ namespace Scripts.DataLayer.Dialog {
         public void SetRandomMessage(){
             // Data must be assigned first. Its Type is mapped to a teasing category through
             // EnumUtil.TeasingDialogTypeHash.
-            string message = TeasingProvider.GetRandomTeasingByType((TeasingType) EnumUtil.TeasingDialogTypeHash[Data.Type]);
+            string message = TeasingProvider.GetRandomTeasingByType(EnumUtil.TeasingDialogTypeHash[Data.Type]);
             SetMessage(message);
         }
     }
