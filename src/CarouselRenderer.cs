@@ -121,21 +121,21 @@ public class CarouselRenderer : MonoBehaviour {
         sprites = new tk2dSprite[elementCount];
         dones = new tk2dSprite[elementCount];
         for (int i = 0; i < sprites.Length; i++) {
-            GameObject newGameObject = new GameObject();
-            newGameObject.name = i.ToString();
-            newGameObject.transform.parent = carouselParent.transform;
+            GameObject themeGameObject = new GameObject();
+            themeGameObject.name = i.ToString();
+            themeGameObject.transform.parent = carouselParent.transform;
 
             // Convert base size to real size
-            newGameObject.transform.localScale = Vector3.one * widthRatio * 0.65f;
+            themeGameObject.transform.localScale = Vector3.one * widthRatio * 0.65f;
 
-            sprites[i] = newGameObject.AddComponent<tk2dSprite>();
+            sprites[i] = themeGameObject.AddComponent<tk2dSprite>();
             sprites[i].SetSprite(spriteCollection, i);
 
 
             //Add fat tick
             GameObject doneGameObject = new GameObject();
             doneGameObject.name = "Done";
-            doneGameObject.transform.parent = newGameObject.transform;
+            doneGameObject.transform.parent = themeGameObject.transform;
             doneGameObject.transform.localScale = Vector3.one * widthRatio * 1.5f;
 
             // Places the tick at 45% of the sprite size towards the top right. Vector3.back moves
@@ -147,7 +147,7 @@ public class CarouselRenderer : MonoBehaviour {
 
             //Add level score
             tk2dTextMesh levelScore = SpritePool.AllocateTextMesh(GameSession.GetFreeScore(i).ToString(), Scripts.Utilities.GameFont.Yellow); 
-            levelScore.transform.parent = newGameObject.transform;
+            levelScore.transform.parent = themeGameObject.transform;
             levelScore.transform.localPosition = Vector3.down * sprites[i].GetBounds().size.y * 0.40f + Vector3.back;
             levelScore.transform.localScale = Vector3.one * widthRatio;
 
@@ -162,7 +162,7 @@ public class CarouselRenderer : MonoBehaviour {
                 realPercent = (100 * percentToCompleteTheme) / GameSession.freeModeProperties.numberOfLevelsInThemes[i];
             
             tk2dTextMesh levelPercent = SpritePool.AllocateTextMesh(realPercent.ToString()+"%", Scripts.Utilities.GameFont.Yellow); 
-            levelPercent.transform.parent = newGameObject.transform;
+            levelPercent.transform.parent = themeGameObject.transform;
             levelPercent.transform.localPosition = Vector3.down * sprites[i].GetBounds().size.y * 0.34f + Vector3.back;
             levelPercent.transform.localScale = Vector3.one * widthRatio;
             
@@ -245,10 +245,10 @@ public class CarouselRenderer : MonoBehaviour {
         float targetAngle = Snippets.LimitAngle(this.currentAngle + this.baseAngle * 0.50f);
         
         
-        float targetRound = targetAngle / this.baseAngle;
+        float targetRatio = targetAngle / this.baseAngle;
         
 
-        int targetFloor = Mathf.FloorToInt(targetRound);
+        int targetFloor = Mathf.FloorToInt(targetRatio);
         target = targetFloor;
         if (target < 0) {
             target += this.sprites.Length;
@@ -268,10 +268,10 @@ public class CarouselRenderer : MonoBehaviour {
             float targetAngle = Snippets.LimitAngle(this.currentAngle + this.baseAngle * 0.50f);
             
            
-            float targetRound = targetAngle / this.baseAngle;
+            float targetRatio = targetAngle / this.baseAngle;
             
 
-            int targetFloor = Mathf.FloorToInt(targetRound);
+            int targetFloor = Mathf.FloorToInt(targetRatio);
             bool mouseUp;
             if (Application.isEditor) {
                 mouseUp = Input.GetMouseButtonUp(0);   
@@ -282,7 +282,7 @@ public class CarouselRenderer : MonoBehaviour {
                 // delta is the fractional part. On release, within 0.4 of the lower edge steps the
                 // current target down one, within 0.4 of the upper edge steps it up one, and
                 // anything else snaps to the nearest.
-                float delta = targetRound - targetFloor;
+                float delta = targetRatio - targetFloor;
                 if (delta < this.touchMargin) {
                     this.target--;
                 } else if(delta > 1 - this.touchMargin){

@@ -256,14 +256,14 @@ public class GameLogic : MonoBehaviour
     public void ProcessFailButton(GameObject InteractedObject)
     {
         string gameObjectName = InteractedObject.name;
-        DialogData pauseData =
+        DialogData levelFailedData =
             GameSession.inGameProperties.currentScene.Dialogs.Find(
             delegate(DialogData d)
             {
                 return d.Type == DialogType.LevelFailed;
             });
 
-        List<DialogEntityBuilder> buttonsData = pauseData.DialogObjects[DialogElement.Button];
+        List<DialogEntityBuilder> buttonsData = levelFailedData.DialogObjects[DialogElement.Button];
         foreach (DialogEntityBuilder buttonData in buttonsData)
         {
             if (buttonData.Name.Equals(gameObjectName))
@@ -580,9 +580,9 @@ public class GameLogic : MonoBehaviour
 
             currentSceneRenderer.InitializeFlyingObject(newFlyingObject, tile, ItemUITypes.Bomb);
 
-            Vector3 uiCoinPosition = GameUI.itemUISprites[ItemUITypes.Bomb].transform.position;
+            Vector3 uiBombPosition = GameUI.itemUISprites[ItemUITypes.Bomb].transform.position;
 
-            AnimationManager.FlyObject(newFlyingObject.gameObject, uiCoinPosition);
+            AnimationManager.FlyObject(newFlyingObject.gameObject, uiBombPosition);
             // Each flying icon is removed from the scene after 0.3 s, which matches the fly
             // duration used here.
             StartCoroutine("RemoveFlyingObject", newFlyingObject);
@@ -691,9 +691,9 @@ public class GameLogic : MonoBehaviour
 
             currentSceneRenderer.InitializeFlyingObject(newFlyingObject, tile, ItemUITypes.Oracle);
 
-            Vector3 uiCoinPosition = GameUI.itemUISprites[ItemUITypes.Oracle].transform.position;
+            Vector3 uiOraclePosition = GameUI.itemUISprites[ItemUITypes.Oracle].transform.position;
 
-            AnimationManager.FlyObject(newFlyingObject.gameObject, uiCoinPosition);
+            AnimationManager.FlyObject(newFlyingObject.gameObject, uiOraclePosition);
             StartCoroutine("RemoveFlyingObject", newFlyingObject);
         }
         AnimationManager.PopTile(GameUI.itemUISprites[ItemUITypes.Oracle].gameObject, 0.3f);
@@ -802,10 +802,10 @@ public class GameLogic : MonoBehaviour
         // tiles give the pairs (0,1) and (2,3). Each pair is scored like a normal match.
         for(int i=0; i<openedTilesArray.Length/2; i++)
         {
-            DORREVIKTile[] twoOccTiles = new DORREVIKTile[2];
-            twoOccTiles[0] = openedTilesArray[2*i];
-            twoOccTiles[1] = openedTilesArray[2*i+1];
-            OperateOnNormalCardsLogic(twoOccTiles);
+            DORREVIKTile[] tilePair = new DORREVIKTile[2];
+            tilePair[0] = openedTilesArray[2*i];
+            tilePair[1] = openedTilesArray[2*i+1];
+            OperateOnNormalCardsLogic(tilePair);
         }
     }
 

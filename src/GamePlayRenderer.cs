@@ -221,19 +221,19 @@ public class GamePlayRenderer : MonoBehaviour
 				element.TextMesh.maxChars = timeToPrintConcat.Length;
 				element.TextMesh.text = timeToPrintConcat;
 			} else if (element.textType == TextType.GreenBonus) {
-				int timeToPrint = GameSession.inGameProperties.currentScene.sceneProperties [
+				int coinsToPrint = GameSession.inGameProperties.currentScene.sceneProperties [
 					SceneAttributes.coinsfortimepercentagegreen] [0];
-				string timeToPrintConcat = timeToPrint.ToString ();
+				string coinsText = coinsToPrint.ToString ();
 				element.TextMesh.text = "0";
-				element.TextMesh.maxChars = timeToPrintConcat.Length;
-				element.TextMesh.text = timeToPrintConcat;
+				element.TextMesh.maxChars = coinsText.Length;
+				element.TextMesh.text = coinsText;
 			} else if (element.textType == TextType.YellowBonus) {
-				int timeToPrint = GameSession.inGameProperties.currentScene.sceneProperties [
+				int coinsToPrint = GameSession.inGameProperties.currentScene.sceneProperties [
 					SceneAttributes.coinsfortimepercentageyellow] [0];
-				string timeToPrintConcat = timeToPrint.ToString ();
+				string coinsText = coinsToPrint.ToString ();
 				element.TextMesh.text = "0";
-				element.TextMesh.maxChars = timeToPrintConcat.Length;
-				element.TextMesh.text = timeToPrintConcat;
+				element.TextMesh.maxChars = coinsText.Length;
+				element.TextMesh.text = coinsText;
 			}
 		}
 
@@ -274,10 +274,10 @@ public class GamePlayRenderer : MonoBehaviour
 	/// get the "Star" sprite. The others keep whatever sprite the prefab gives them.
 	/// </summary>
 	private void SetStars(){
-		int boughtStarNumber = currentTimer.GetStarCount ();
+		int earnedStarCount = currentTimer.GetStarCount ();
 		stars.SetActive (true);
 		tk2dSprite[] spriteStars = stars.GetComponentsInChildren<tk2dSprite> (true);
-		for (int t = 1; t <=boughtStarNumber; t++) {
+		for (int t = 1; t <=earnedStarCount; t++) {
 			foreach (tk2dSprite star in spriteStars) {
 				if (star.gameObject.name.Equals ( t.ToString())) {
 					star.SetSprite ("Star");
@@ -452,12 +452,12 @@ public class GamePlayRenderer : MonoBehaviour
         // With an 1800-unit play area (2400 * 0.75), 6 rows and a widest row of 5 on a 1536 width,
         // this gives 300 and 307, so the slot size is 300. An empty formation or a widest row of 0
         // divides by zero.
-        int baseScreenHeight = (int)(screenHeight * gamePlayArea / slotCount);
-        int baseScreenWidth = (int)(screenWidth / (float)(maxSlotCountInlayout));
+        int slotHeight = (int)(screenHeight * gamePlayArea / slotCount);
+        int slotWidth = (int)(screenWidth / (float)(maxSlotCountInlayout));
 
         if (restrictScaleToPOT)
         {
-            int minScale = Mathf.Min(baseScreenHeight, baseScreenWidth);
+            int minScale = Mathf.Min(slotHeight, slotWidth);
 
             // With POT scaling, 300 becomes 256. baseScale is a field that keeps its value, so a
             // second call would start from the earlier result.
@@ -466,7 +466,7 @@ public class GamePlayRenderer : MonoBehaviour
         }
         else
         {
-            baseScale = Mathf.Min(baseScreenHeight, baseScreenWidth);
+            baseScale = Mathf.Min(slotHeight, slotWidth);
         }
     }
 
@@ -539,11 +539,10 @@ public class GamePlayRenderer : MonoBehaviour
 
         if (null != GameSession.inGameProperties.currentScene.timerBarSprite)
         {
-            // These are scale factors that make the sprite's bounds equal the target size. They
-            // are not padding.
-            float hPadding = barSizeHorizontal / GameSession.inGameProperties.currentScene.timerBarSprite.GetBounds().size.x;
-            float vPadding = barSizeVertical / GameSession.inGameProperties.currentScene.timerBarSprite.GetBounds().size.y;
-            GameSession.inGameProperties.currentScene.timerBarSprite.transform.localScale = new Vector3(hPadding, vPadding, 1f);
+            // These are scale factors that make the sprite's bounds equal the target size.
+            float hScale = barSizeHorizontal / GameSession.inGameProperties.currentScene.timerBarSprite.GetBounds().size.x;
+            float vScale = barSizeVertical / GameSession.inGameProperties.currentScene.timerBarSprite.GetBounds().size.y;
+            GameSession.inGameProperties.currentScene.timerBarSprite.transform.localScale = new Vector3(hScale, vScale, 1f);
             GameSession.inGameProperties.currentScene.timerBarSprite.SortingOrder=6;
             // Timer.relativePosition holds fractions of the screen. The bar and every timer line
             // start at the same point.
@@ -557,14 +556,14 @@ public class GamePlayRenderer : MonoBehaviour
 
         foreach(KeyValuePair<TimerParts, tk2dTiledSprite> TimerTilePair in GameSession.inGameProperties.currentScene.timerTileSprites)
         {
-            float hPadding = lineSizeHorizontal / TimerTilePair.Value.GetBounds().size.x;
-            float vPadding = lineSIzeVertical / TimerTilePair.Value.GetBounds().size.y;
-            TimerTilePair.Value.transform.localScale = new Vector3(hPadding, vPadding, 1f);
+            float hScale = lineSizeHorizontal / TimerTilePair.Value.GetBounds().size.x;
+            float vScale = lineSIzeVertical / TimerTilePair.Value.GetBounds().size.y;
+            TimerTilePair.Value.transform.localScale = new Vector3(hScale, vScale, 1f);
             TimerTilePair.Value.SortingOrder=7;
-            Vector3 timerTestPosition = Timer.relativePosition;
-            timerTestPosition.x *= screenWidth;
-            timerTestPosition.y *= screenHeight;
-            TimerTilePair.Value.transform.position = timerTestPosition;
+            Vector3 timerLinePosition = Timer.relativePosition;
+            timerLinePosition.x *= screenWidth;
+            timerLinePosition.y *= screenHeight;
+            TimerTilePair.Value.transform.position = timerLinePosition;
         }
     }
     /// <summary>
@@ -810,11 +809,11 @@ public class GamePlayRenderer : MonoBehaviour
 				// Only the minute and second parts are shown, so an elapsed time of an hour or
 				// more wraps.
 				System.TimeSpan t = System.TimeSpan.FromSeconds(currentTimer.elapsedTime);
-				string requiredConversions = t.Minutes.ToString("00")+ ":" + t.Seconds.ToString("00");
+				string elapsedTimeText = t.Minutes.ToString("00")+ ":" + t.Seconds.ToString("00");
 
 				element.TextMesh.text = string.Empty;
-				element.TextMesh.maxChars = requiredConversions.Length;
-				element.TextMesh.text = requiredConversions;
+				element.TextMesh.maxChars = elapsedTimeText.Length;
+				element.TextMesh.text = elapsedTimeText;
 			}
         }
     }

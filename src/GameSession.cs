@@ -243,21 +243,21 @@ public static class GameSession{
 		int calculatedLevel = worldProperties.selectedLevel + 1;
 		
 		int theme = worldProperties.GetThemeOfALevel(calculatedLevel);                
-		int maxStory;
+		int maxTheme;
 		int maxLevel;
 
 		if (theme > worldProperties.GetMaxOpenedTheme()) 
 		{
-			maxStory = theme;
+			maxTheme = theme;
 			maxLevel = calculatedLevel;
 		}
 		else
 		{
-			maxStory = theme;
+			maxTheme = theme;
 			// Replaying an earlier level must not lower the highest opened level.
 			maxLevel = Mathf.Max(calculatedLevel, worldProperties.maxOpenedLevel);
 		}
-		PlayerPrefOperations.SaveToPlayerPrefsTheme(maxLevel, maxStory, inGameProperties.currentScore, inGameProperties.flipAllCount, inGameProperties.bombCount, starCount,
+		PlayerPrefOperations.SaveToPlayerPrefsTheme(maxLevel, maxTheme, inGameProperties.currentScore, inGameProperties.flipAllCount, inGameProperties.bombCount, starCount,
                                               worldProperties.selectedLevel, worldProperties.totalScore, worldProperties.maxUnlockedTheme);
 	}
 	

@@ -118,15 +118,15 @@ public class Timer : MonoBehaviour
         
         timerTiledSprites[TimerStage.YELLOW].transform.position = timeBarPosition - totalLength * 0.5f * Vector3.right + unitLength * percentagesOfColors[TimerStage.RED] * Vector3.right;
         
-        Vector2 yellowRedDimension = timerTiledSprites[TimerStage.YELLOW].dimensions;
-        yellowRedDimension.x = unitLength * percentagesOfColors[TimerStage.YELLOW] / timerTiledSprites[TimerStage.YELLOW].transform.localScale.x;
-        timerTiledSprites[TimerStage.YELLOW].dimensions = yellowRedDimension;
+        Vector2 timerYellowDimension = timerTiledSprites[TimerStage.YELLOW].dimensions;
+        timerYellowDimension.x = unitLength * percentagesOfColors[TimerStage.YELLOW] / timerTiledSprites[TimerStage.YELLOW].transform.localScale.x;
+        timerTiledSprites[TimerStage.YELLOW].dimensions = timerYellowDimension;
         
         timerTiledSprites[TimerStage.GREEN].transform.position = timeBarPosition - totalLength * 0.5f * Vector3.right + unitLength * (percentagesOfColors[TimerStage.RED] + percentagesOfColors[TimerStage.YELLOW]) * Vector3.right;
         
-        Vector2 greenRedDimension = timerTiledSprites[TimerStage.GREEN].dimensions;
-        greenRedDimension.x = unitLength * percentagesOfColors[TimerStage.GREEN] / timerTiledSprites[TimerStage.GREEN].transform.localScale.x;
-        timerTiledSprites[TimerStage.GREEN].dimensions = greenRedDimension;
+        Vector2 timerGreenDimension = timerTiledSprites[TimerStage.GREEN].dimensions;
+        timerGreenDimension.x = unitLength * percentagesOfColors[TimerStage.GREEN] / timerTiledSprites[TimerStage.GREEN].transform.localScale.x;
+        timerTiledSprites[TimerStage.GREEN].dimensions = timerGreenDimension;
         
         _currentTimerStage = TimerStage.GREEN;
     }
@@ -167,15 +167,15 @@ public class Timer : MonoBehaviour
                 }
 
                 _currentTimerStage = TimerStage.YELLOW;
-                Vector2 greenRedDimension;
+                Vector2 timerGreenDimension;
                 // Zeroing green's percent and width keeps the green segment empty once yellow
                 // starts, even if a frame skipped its final shrink.
                 percentagesOfColors[TimerStage.GREEN] = 0.0f;
                 elapsed = elapsedTime - timeOfColors[TimerStage.GREEN];
                 
-                greenRedDimension = timerTiledSprites[TimerStage.GREEN].dimensions;
-                greenRedDimension.x = 0;
-                timerTiledSprites[TimerStage.GREEN].dimensions = greenRedDimension;
+                timerGreenDimension = timerTiledSprites[TimerStage.GREEN].dimensions;
+                timerGreenDimension.x = 0;
+                timerTiledSprites[TimerStage.GREEN].dimensions = timerGreenDimension;
             }
             else
             {
@@ -191,10 +191,10 @@ public class Timer : MonoBehaviour
 
             // Remaining share of the current segment; with 30 percent yellow and half its time
             // gone, the segment is drawn at 15 percent of the bar.
-            float substracted_value = percentagesOfColors[_currentTimerStage] * ((timeOfColors[_currentTimerStage] - elapsed) / (timeOfColors[_currentTimerStage]));
+            float remainingPercent = percentagesOfColors[_currentTimerStage] * ((timeOfColors[_currentTimerStage] - elapsed) / (timeOfColors[_currentTimerStage]));
                    
             Vector2 currentSizeofBar = timerTiledSprites[_currentTimerStage].dimensions;
-            currentSizeofBar.x = unitLength * substracted_value / timerTiledSprites[_currentTimerStage].transform.localScale.x;
+            currentSizeofBar.x = unitLength * remainingPercent / timerTiledSprites[_currentTimerStage].transform.localScale.x;
             timerTiledSprites[_currentTimerStage].dimensions = currentSizeofBar;
         }
         else

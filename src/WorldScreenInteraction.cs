@@ -68,11 +68,11 @@ using UnityEngine;
 
         private void DialogModeControls()
         {
-            GameObject tempObject = GetSelectedObject();
+            GameObject tappedObject = GetSelectedObject();
 
-            if (tempObject != null)
+            if (tappedObject != null)
             {
-                worldLogic.OperateOnDialog(tempObject);
+                worldLogic.OperateOnDialog(tappedObject);
             }
 
             // Runs every frame a dialog is open, so any coasting swipe stops dead and no drag
@@ -173,14 +173,14 @@ using UnityEngine;
                 }
                 else
                 {
-                    Vector2 temp = GetSwipeSpeed();
+                    Vector2 sampledSpeed = GetSwipeSpeed();
 
                     // Speed may drop only gradually but rises at once, so a slower sample eases in
                     // and a faster one replaces it.
-                    if (swipeSpeed.magnitude > temp.magnitude)
-                        swipeSpeed = Vector2.Lerp(swipeSpeed, temp, Time.smoothDeltaTime * rapidDamping);
+                    if (swipeSpeed.magnitude > sampledSpeed.magnitude)
+                        swipeSpeed = Vector2.Lerp(swipeSpeed, sampledSpeed, Time.smoothDeltaTime * rapidDamping);
                     else
-                        swipeSpeed = temp;
+                        swipeSpeed = sampledSpeed;
                 }
 
                 // In Drag the finger may already be up, so touches[0] is read only while a touch

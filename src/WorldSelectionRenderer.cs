@@ -322,11 +322,11 @@ using UnityEngine;
 
         private Vector2 CalculateRealResolution() // Resolution independence
         {
-            Vector2 realResolution = new Vector2(Screen.width, Screen.height);
+            Vector2 currentResolution = new Vector2(Screen.width, Screen.height);
 
             Vector2 resolution = mainCamera.NativeResolution;
 
-            resolution.y = (resolution.x / realResolution.x) * realResolution.y;
+            resolution.y = (resolution.x / currentResolution.x) * currentResolution.y;
 
             return resolution;
         }

@@ -41,22 +41,22 @@ public class XMLNode : System.Collections.Hashtable {
 	private object GetObject (string path) {
 		// Path segments are separated by '>'; a segment that follows a list is a numeric index, as
 		// in "root>item>2>name".
-		string[] strArray = path.Split(new char[]{'>'});
+		string[] segments = path.Split(new char[]{'>'});
 		XMLNode xmlNode = this;
 		XMLNodeList xmlNodeList = null;
-		bool flag = false;
+		bool atList = false;
 		object current;
-		for (int index = 0; index < strArray.Length; ++index) {
-			if (flag) {
+		for (int index = 0; index < segments.Length; ++index) {
+			if (atList) {
 				// An index segment that is not numeric or is out of range throws.
-				xmlNode = (XMLNode) xmlNodeList[int.Parse(strArray[index])];
+				xmlNode = (XMLNode) xmlNodeList[int.Parse(segments[index])];
 				current = xmlNode;
-				flag = false;
+				atList = false;
 			} else {
-				current = xmlNode[strArray[index]];
+				current = xmlNode[segments[index]];
 				if (current is ArrayList) {
-					xmlNodeList = (XMLNodeList)(current as ArrayList);
-					flag = true;
+					xmlNodeList = (XMLNodeList)current;
+					atList = true;
 				} else {
 					// Reaching a non-list value ends the walk, even if segments remain; a missing
 					// key returns null.
@@ -65,7 +65,7 @@ public class XMLNode : System.Collections.Hashtable {
 			}
 		}
 		// A path that ends on a list returns the list itself.
-		if (flag)
+		if (atList)
 			return xmlNodeList;
 		return xmlNode;
 	}

@@ -120,10 +120,10 @@ public static class XMLReader
         {
             string type =node.GetValue("@type");
             List<string> teasingList = new List<string>();
-            XMLNodeList xmlNodeList = node.GetNodeList("Teasing");
-            foreach (XMLNode node2 in xmlNodeList)
+            XMLNodeList teasingNodes = node.GetNodeList("Teasing");
+            foreach (XMLNode teasingNode in teasingNodes)
             {
-                teasingList.Add(node2.GetValue("@text"));   
+                teasingList.Add(teasingNode.GetValue("@text"));   
             }
             // Each type must be a key of TeasingTypesHash and appear only once. Otherwise the
             // indexer or Add throws.
@@ -182,17 +182,17 @@ public static class XMLReader
                                 }
                                 bool isLeftAligned = false;
                                 if(node.ContainsKey("@is_left_aligned")){
-                                    string type = node.GetValue("@is_left_aligned");
+                                    string aligned = node.GetValue("@is_left_aligned");
                                     // Only the exact lowercase "yes" turns the flag on.
-                                    if(type.Equals("yes")){
+                                    if(aligned.Equals("yes")){
                                         isLeftAligned = true;
                                     }
                                 }
 
                                 bool isRightAligned = false;
                                 if(node.ContainsKey("@is_right_aligned")){
-                                    string type = node.GetValue("@is_right_aligned");
-                                    if(type.Equals("yes")){
+                                    string aligned = node.GetValue("@is_right_aligned");
+                                    if(aligned.Equals("yes")){
                                         isRightAligned = true;
                                     }
                                 }
@@ -348,14 +348,14 @@ public static class XMLReader
             for (int j = 0; j < numberOfLevelsInThemes[i]; j++)
             {
                 XMLNode node = (XMLNode) levelNodes[i][j];
-                GameObject sprite = (GameObject) UnityEngine.Object.Instantiate((GameObject) Resources.Load("LevelObject"));
+                GameObject levelObject = (GameObject) UnityEngine.Object.Instantiate((GameObject) Resources.Load("LevelObject"));
                 Vector3 position = Snippets.StringToVector3(node.GetValue("@position"))  + height*Vector3.up;
-                sprite.transform.position = position;
+                levelObject.transform.position = position;
                 // Labels are one-based and run across all themes, so the first level of a theme
                 // after 25 levels reads "26".
-                sprite.GetComponentInChildren<tk2dTextMesh>().text = (levelOrder+1).ToString();
-                sprite.name = (levelOrder+1).ToString();
-                levelObjects.Add(sprite);
+                levelObject.GetComponentInChildren<tk2dTextMesh>().text = (levelOrder+1).ToString();
+                levelObject.name = (levelOrder+1).ToString();
+                levelObjects.Add(levelObject);
                 GameObject star = (GameObject) UnityEngine.Object.Instantiate((GameObject) Resources.Load("Stars"));
                 // Star names stay zero-based, so label "26" pairs with "Star25". levelObjects and
                 // stars share indices.
@@ -424,19 +424,19 @@ public static class XMLReader
                 XMLNodeList imageNodeList = pageNode.GetNodeList("image");
                 for (int k = 0; k < imageNodeList.Count; k++)
                 {
-                    XMLNode xmlNode1 = (XMLNode) imageNodeList[k];
-                    tk2dSprite sprite = SpritePool.AllocateStorySprite(xmlNode1.GetValue("@src"));
-                    sprite.SortingOrder = Int32.Parse(xmlNode1.GetValue("@order"));
-                    sprite.name = xmlNode1.GetValue("@name");
-                    sprite.transform.position = Snippets.StringToVector3(xmlNode1.GetValue("@position"));
+                    XMLNode imageNode = (XMLNode) imageNodeList[k];
+                    tk2dSprite sprite = SpritePool.AllocateStorySprite(imageNode.GetValue("@src"));
+                    sprite.SortingOrder = Int32.Parse(imageNode.GetValue("@order"));
+                    sprite.name = imageNode.GetValue("@name");
+                    sprite.transform.position = Snippets.StringToVector3(imageNode.GetValue("@position"));
                     sprite.transform.parent = pageRoots[j].transform;
                 }
                 XMLNodeList textNodeList = pageNode.GetNodeList("text");
                 // If a page has several text elements, the last one is kept.
                 for (int k = 0; k < textNodeList.Count; k++)
                 {
-                    XMLNode xmlNode1 = (XMLNode)textNodeList[k];
-                    pageTexts[j] = xmlNode1.GetValue("@content");
+                    XMLNode textNode = (XMLNode)textNodeList[k];
+                    pageTexts[j] = textNode.GetValue("@content");
                     // A literal backslash-n in the XML becomes a real line break.
                     pageTexts[j] = pageTexts[j].Replace("\\n", "\n");
                 }

@@ -188,10 +188,10 @@ namespace Scripts.Menu
         public void CloseAllDialogs()
         {
             var activeDialogs = dialogPrefabs.FindAll(d => d.gameObject.activeSelf == true);
-            foreach (Dialog data in activeDialogs)
+            foreach (Dialog dialog in activeDialogs)
             {
-                AnimationManager.MoveTile(data.gameObject, mainCamera.nativeResolutionHeight * 0.8f * Vector3.up, false);
-                StartCoroutine("DeactivateDialog", data);
+                AnimationManager.MoveTile(dialog.gameObject, mainCamera.nativeResolutionHeight * 0.8f * Vector3.up, false);
+                StartCoroutine("DeactivateDialog", dialog);
             }
             // Resets the stack to just Menu, since every open dialog is being closed.
             modeStack.Clear();
