@@ -44,7 +44,7 @@ public class AnimationManager : MonoBehaviour {
 		
 		// RotateBy counts in full turns, so 0.5 is half a revolution.
 		args.Add("amount", Vector3.up * 0.5f);
-		args.Add("time", 0.3f);
+		args.Add("time", GameConfig.cardAnimationTime);
 		args.Add("easetype", "linear");
 		
 		iTween.RotateBy(rTile.tGameObject, args);
@@ -78,7 +78,7 @@ public class AnimationManager : MonoBehaviour {
 		
 		Hashtable args= new Hashtable();
 		
-		args.Add("time", 0.15f);
+		args.Add("time", GameConfig.popTime);
 		args.Add("delay", delay);
 		args.Add("scale", levelSize * buttonScaleCoeff);
 		
@@ -86,7 +86,7 @@ public class AnimationManager : MonoBehaviour {
 		
 		// The second tween starts as the first ends, 0.15 seconds later, and returns to base size;
 		// together they make a 0.3 second pulse.
-		args["delay"] = (delay + 0.15f);
+		args["delay"] = (delay + GameConfig.popTime);
 		args["scale"] = levelSize;
 		
 		iTween.ScaleTo(tile, args);
@@ -99,13 +99,13 @@ public class AnimationManager : MonoBehaviour {
 		
 		Hashtable args= new Hashtable();
 		
-		args.Add("time", 0.15f);
+		args.Add("time", GameConfig.popTime);
 		args.Add("delay", delay);
 		args.Add("scale", coinSize * coinScaleCoeff);
 		
 		iTween.ScaleTo(tile, args);
 		
-		args["delay"] = (delay + 0.15f);
+		args["delay"] = (delay + GameConfig.popTime);
 		args["scale"] = coinSize;
 		
 		iTween.ScaleTo(tile, args);
@@ -118,13 +118,13 @@ public class AnimationManager : MonoBehaviour {
 		
 		Hashtable args= new Hashtable();
 		
-		args.Add("time", 0.15f);
+		args.Add("time", GameConfig.popTime);
 		args.Add("delay", delay);
 		args.Add("scale", oldScale * popScaleCoeff);
 		
 		iTween.ScaleTo(tile, args);
 		
-		args["delay"] = (delay + 0.15f);
+		args["delay"] = (delay + GameConfig.popTime);
 		args["scale"] = oldScale;
 		
 		iTween.ScaleTo(tile, args);
@@ -169,7 +169,7 @@ public class AnimationManager : MonoBehaviour {
 		Hashtable args= new Hashtable();
 		
 		args.Add("position", destination);
-		args.Add("time", 0.3f);
+		args.Add("time", GameConfig.flyAnimationTime);
 		args.Add("easetype", "linear");
 		
 		iTween.MoveTo(tile, args);
@@ -189,7 +189,7 @@ public class AnimationManager : MonoBehaviour {
 		Hashtable args = new Hashtable();
 		
 		args.Add("position", destination);
-		args.Add("time", 0.5f);
+		args.Add("time", GameConfig.menuItemAnimationTime);
 		args.Add("easetype", "easeOutCirc");
 		args.Add("delay", delay);
 		

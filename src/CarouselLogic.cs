@@ -36,12 +36,12 @@ public class CarouselLogic : MonoBehaviour {
     private void StartNextLevel(){
         // The level settings use the theme index that is centred when the delay ends.
         GameSession.CreateInGameGameSettingsForFreeMode(carouselRenderer.GetTarget());
-        Application.LoadLevel(5);
+        Application.LoadLevel(GameConfig.gameLevelIndex);
     }
     
     public void ReturnToMenu(){
         // Loads the menu by build index 2.
-        Application.LoadLevel(2);
+        Application.LoadLevel(GameConfig.menuLevelIndex);
     }
     #endregion
 }

@@ -319,12 +319,12 @@ public class GameLogic : MonoBehaviour
     {
         // These are scene build indices, so the build order must keep these scenes at these
         // positions.
-        Application.LoadLevel(3);
+        Application.LoadLevel(GameConfig.worldLevelIndex);
     }
 
     private void LoadFreeLevel()
     {
-        Application.LoadLevel(4);
+        Application.LoadLevel(GameConfig.freeLevelIndex);
     }
 
     public void ProcessInGameInteraction(GameObject openedGameObject)
@@ -712,11 +712,11 @@ public class GameLogic : MonoBehaviour
         DORREVIKTile[] bombedTiles;
         if(GameSession.isFreeMode() && GameSession.GetFreeMode() == FreeModeTypes.Flags)
         {
-            bombedTiles = GameSession.inGameProperties.currentScene.SelectRandomFlags(2);
+            bombedTiles = GameSession.inGameProperties.currentScene.SelectRandomFlags(GameConfig.bombPower);
         }
         else
         {
-            bombedTiles = GameSession.inGameProperties.currentScene.SelectRandomPairs(2);
+            bombedTiles = GameSession.inGameProperties.currentScene.SelectRandomPairs(GameConfig.bombPower);
         }
 
         // The Bombing state covers the animation. Scoring runs after the state returns to InGame,
@@ -988,7 +988,7 @@ public class GameLogic : MonoBehaviour
                 GameSession.ChangeGameState(SessionState.SameCardShowing);
             }
         }
-        yield return new WaitForSeconds(0.6f);
+        yield return new WaitForSeconds(GameConfig.cardOpenDuration);
     }
 
     private IEnumerator CloseCards(DORREVIKTile[] closingCards)

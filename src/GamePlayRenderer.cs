@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Scripts;
 using Scripts.DataLayer.Dialog;
+using Scripts.GameSession;
 using Scripts.Utilities;
 
 /// <summary>
@@ -363,7 +364,7 @@ public class GamePlayRenderer : MonoBehaviour
         if (foregroundImage != null)
         {
             foregroundImage.gameObject.transform.parent = transform; //Set parent as itself
-            foregroundImage.SortingOrder = 1;
+            foregroundImage.SortingOrder = ObjectOrder.GamePlay.GameForegroundOrder;
 			// Themes 0 and 1 scale by the square root of the area ratio against 2,073,600 units. A
 			// 1536 x 2730 screen gives sqrt(4,193,280 / 2,073,600), about 1.42. Theme 1 also
 			// multiplies this by 1.15 and moves the foreground down by 21% of the height. Other
@@ -400,7 +401,7 @@ public class GamePlayRenderer : MonoBehaviour
         if (backgroundImage != null)
         {
             backgroundImage.gameObject.transform.parent = transform; //Set parent as itself
-            backgroundImage.SortingOrder = 0;
+            backgroundImage.SortingOrder = ObjectOrder.GamePlay.GameBackgroundOrder;
 
             //Set scale of the background via its original size and Screen
             Vector2 backgroundDimensions = backgroundImage.GetBounds().size;
@@ -543,7 +544,7 @@ public class GamePlayRenderer : MonoBehaviour
             float hScale = barSizeHorizontal / GameSession.inGameProperties.currentScene.timerBarSprite.GetBounds().size.x;
             float vScale = barSizeVertical / GameSession.inGameProperties.currentScene.timerBarSprite.GetBounds().size.y;
             GameSession.inGameProperties.currentScene.timerBarSprite.transform.localScale = new Vector3(hScale, vScale, 1f);
-            GameSession.inGameProperties.currentScene.timerBarSprite.SortingOrder=6;
+            GameSession.inGameProperties.currentScene.timerBarSprite.SortingOrder=ObjectOrder.GamePlay.TimerBarOrder;
             // Timer.relativePosition holds fractions of the screen. The bar and every timer line
             // start at the same point.
             Vector3 timerBarRealPosition = Timer.relativePosition;
@@ -559,7 +560,7 @@ public class GamePlayRenderer : MonoBehaviour
             float hScale = lineSizeHorizontal / TimerTilePair.Value.GetBounds().size.x;
             float vScale = lineSIzeVertical / TimerTilePair.Value.GetBounds().size.y;
             TimerTilePair.Value.transform.localScale = new Vector3(hScale, vScale, 1f);
-            TimerTilePair.Value.SortingOrder=7;
+            TimerTilePair.Value.SortingOrder=ObjectOrder.GamePlay.TimerLineOrder;
             Vector3 timerLinePosition = Timer.relativePosition;
             timerLinePosition.x *= screenWidth;
             timerLinePosition.y *= screenHeight;
@@ -585,11 +586,11 @@ public class GamePlayRenderer : MonoBehaviour
             // of them.
             if (itemUI.Key == ItemUITypes.Oracle || itemUI.Key == ItemUITypes.Bomb)
             {
-                itemUI.Value.SortingOrder = 8;
+                itemUI.Value.SortingOrder = ObjectOrder.GamePlay.ItemUILineFrontOrder;
             }
             else
             {
-                itemUI.Value.SortingOrder = 7;
+                itemUI.Value.SortingOrder = ObjectOrder.GamePlay.ItemUILineBackOrder;
             }
             
             // GetBounds is taken after the new scale is set and is then multiplied by the scale
@@ -658,8 +659,8 @@ public class GamePlayRenderer : MonoBehaviour
 
                 //Move tile to its slot
                 tilebg.transform.position = new Vector3(tilePositionX, tilePositionY, 0);
-                tilebg.SortingOrder = 2;
-                tilefg.SortingOrder = 3;
+                tilebg.SortingOrder = ObjectOrder.GamePlay.TileBgOrder;
+                tilefg.SortingOrder = ObjectOrder.GamePlay.TileFgOrder;
                 // Tile's Fg will be scaled since tilefg is the child of tilebg
 
                 Vector2 scaleValues = Vector2.zero;
@@ -801,7 +802,7 @@ public class GamePlayRenderer : MonoBehaviour
                 // Extra room is left for digit group separators, one for every three digits.
                 element.TextMesh.maxChars = scoreString.Length + scoreString.Length / 3;
 				currentSFXManager.PlayCountSoundDelayed(0.6f);
-                AnimationManager.CountAText(element.TextMesh, scoreToPrint,0, 1.5f, 0.6f);
+                AnimationManager.CountAText(element.TextMesh, scoreToPrint,0, GameConfig.countingTime, 0.6f);
               
             
 			} else if (element.textType == TextType.Timer)

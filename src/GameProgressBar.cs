@@ -4,6 +4,7 @@ using Scripts.Utilities;
 using Scripts.DataLayer;
 using Scripts.Snippets;
 using Scripts.DataLayer.Dialog;
+using Scripts.GameSession;
 using Random = UnityEngine.Random;
 
 /// <summary>
@@ -137,7 +138,7 @@ public class GameProgressBar : MonoBehaviour
             float localScaleX = progressBarPixelWidth / progressBar.GetBounds().size.x;
             float localScaleY = progressBarPixelHeight / progressBar.GetBounds().size.y;
             progressBar.transform.localScale = new Vector3(localScaleX, localScaleY, 1);
-            progressBar.SortingOrder = 6;
+            progressBar.SortingOrder = ObjectOrder.GamePlay.TimerBarOrder;
 
             Vector3 position = relativePosition;
             position.x *= screenWidth;
@@ -151,7 +152,7 @@ public class GameProgressBar : MonoBehaviour
             float localScaleX = progressLinePixelWidth / progressTile.GetBounds().size.x;
             float localScaleY = progressLinePixelHeight / progressTile.GetBounds().size.y;
             progressTile.transform.localScale = new Vector3(localScaleX, localScaleY, 1);
-            progressTile.SortingOrder = 7;
+            progressTile.SortingOrder = ObjectOrder.GamePlay.TimerLineOrder;
 
             Vector3 position = relativePosition;
             position.x *= screenWidth;
@@ -203,11 +204,11 @@ public class GameProgressBar : MonoBehaviour
         lightbox.transform.localScale = new Vector3(screenWidth / lightbox.GetBounds().size.x,
                                                     screenHeight * 0.2f / lightbox.GetBounds().size.y, 1);
         lightbox.transform.position = Vector3.up * screenHeight * 0.401f;
-        lightbox.SortingOrder = 4;
+        lightbox.SortingOrder = ObjectOrder.GamePlay.WorldLightboxOrder;
 
         float localScale = (screenHeight * 0.2f / king.GetBounds().size.y);
         king.transform.localScale = new Vector3(localScale, localScale, 1);
-        king.SortingOrder = 5;
+        king.SortingOrder = ObjectOrder.GamePlay.WorldKingOrder;
         king.transform.position = Vector3.up * screenHeight * 0.4f + Vector3.right * screenWidth * 0.5f;
         // The king is first placed at the right screen edge, then moved left by half of its own
         // scaled width.
@@ -275,6 +276,6 @@ public class GameProgressBar : MonoBehaviour
     public void UpdateScore(int newScore,  int oldScore)
     {
         // Counts the score text from oldScore up to newScore over 1.5 seconds.
-        AnimationManager.CountAText(scoreText, newScore, oldScore, 1.5f, 0f);
+        AnimationManager.CountAText(scoreText, newScore, oldScore, GameConfig.countingTime, 0f);
     }
 }

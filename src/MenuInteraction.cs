@@ -194,7 +194,7 @@ public class MenuInteraction : MonoBehaviour {
     private void ShowStore() {
         // Scene indices follow the build settings order: 7 is the store, 3 is adventure, 4 is free
         // mode.
-        Application.LoadLevel(7);
+        Application.LoadLevel(GameConfig.storeLevelIndex);
     }
 
     private void ShowCredits() {
@@ -247,11 +247,11 @@ public class MenuInteraction : MonoBehaviour {
     }
 
     private void LoadGame() {
-        Application.LoadLevel(3);
+        Application.LoadLevel(GameConfig.worldLevelIndex);
     }
 
     private void LoadFreeMode() {
-        Application.LoadLevel(4);
+        Application.LoadLevel(GameConfig.freeLevelIndex);
     }
 
     private void SettingsClick() {

@@ -69,16 +69,16 @@ public class MusicManager : MonoBehaviour {
 	
 	private void SetCurrentMusic(){
 		// Scenes not listed here leave whatever is already playing untouched.
-		if( Application.loadedLevelName.Equals("MenuScene") || 
-			Application.loadedLevelName.Equals("WorldSelection") ||
-			Application.loadedLevelName.Equals("FreeMode") ){
+		if( Application.loadedLevelName.Equals(GameConfig.menuLevelName) || 
+			Application.loadedLevelName.Equals(GameConfig.worldLevelName) ||
+			Application.loadedLevelName.Equals(GameConfig.freeLevelName) ){
 			if( currentMusicSession != MusicSession.Menu ){
 				PlayMenuMusic();
 				currentMusicSession = MusicSession.Menu;
 			} else if ( !currentAudioSource.isPlaying ){
 				ChangeToMenuLoopMusic();
 			}
-		} else if ( Application.loadedLevelName.Equals("MainScene") ) {
+		} else if ( Application.loadedLevelName.Equals(GameConfig.inGameLevelName) ) {
 			if( currentMusicSession != MusicSession.InGame ){
 				PlayInGameMusic();
 				currentMusicSession = MusicSession.InGame;

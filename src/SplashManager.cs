@@ -20,7 +20,7 @@ public class SplashManager : MonoBehaviour {
         DeploySplash((int)calculatedResolution.x, (int)calculatedResolution.y);
 
         // Scene 2 loads after 3 seconds, whatever else happens on the splash.
-        Invoke("LoadMainMenu", 3f);
+        Invoke("LoadMainMenu", GameConfig.splashTime);
     }
 
     private Vector2 CalculateRealResolution() {
@@ -40,6 +40,6 @@ public class SplashManager : MonoBehaviour {
     }
 
     private void LoadMainMenu() {
-        Application.LoadLevel(2);
+        Application.LoadLevel(GameConfig.menuLevelIndex);
     }
 }

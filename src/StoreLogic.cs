@@ -30,7 +30,7 @@ public class StoreLogic : MonoBehaviour {
 	}
 	
 	private void LoadMenu(){
-		Application.LoadLevel(2);
+		Application.LoadLevel(GameConfig.menuLevelIndex);
 	}
 	private int buyQueryIndex;
 	

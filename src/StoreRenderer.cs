@@ -88,7 +88,7 @@ public class StoreRenderer : MonoBehaviour {
 		// Polls the stored score each frame and counts from the last shown value to the new one
 		// over 1.5 seconds.
 		if(previousScore != newScore) {
-			AnimationManager.CountAText(scoreText, newScore, previousScore, 1.5f, 0f);
+			AnimationManager.CountAText(scoreText, newScore, previousScore, GameConfig.countingTime, 0f);
 			previousScore = newScore;			
 		}
 	}

@@ -26,9 +26,9 @@ public class SuccessSceneController : UnityEngine.MonoBehaviour {
 	void LoadGameSelectionScreen () {
 		if(GameSession.inGameProperties.gameMode == GameMode.FreeMode) {
 			// Free mode goes back to build index 4 and all other modes to index 3.
-			UnityEngine.Application.LoadLevel(4);
+			UnityEngine.Application.LoadLevel(GameConfig.freeLevelIndex);
 		} else {
-			UnityEngine.Application.LoadLevel(3);
+			UnityEngine.Application.LoadLevel(GameConfig.worldLevelIndex);
 		}
 	}
 	

@@ -184,17 +184,17 @@ public class WorldLogic : MonoBehaviour {
 		}
 		
 		GameSession.CreateInGameGameSettingsForTheme(GameSession.worldProperties.selectedLevel);
-		Application.LoadLevel(5);
+		Application.LoadLevel(GameConfig.gameLevelIndex);
 
 	}
 
 	public void ReturnToMenu()
 	{
-		Application.LoadLevel(2);
+		Application.LoadLevel(GameConfig.menuLevelIndex);
 	}
 
 	private void ShowStoreDialog(){
-		Application.LoadLevel(7);
+		Application.LoadLevel(GameConfig.storeLevelIndex);
 	}
 
 	private void ShowLockedLevelDialog()

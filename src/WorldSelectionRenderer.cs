@@ -289,7 +289,7 @@ using UnityEngine;
             // Uses the level position already scaled by DeployLevels, raised by 6% of the screen
             // height.
             character.transform.position += Vector3.up * screenHeight * 0.06f;
-            AnimationManager.Bounce(character, screenHeight * 0.03f, 0.2f);
+            AnimationManager.Bounce(character, screenHeight * 0.03f, GameConfig.characterBouncePeriod);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Scripts.DataLayer.Dialog;
+using Scripts.GameSession;
 using Scripts.Snippets;
 using Scripts.Utilities;
 using UnityEngine;
@@ -94,14 +95,14 @@ namespace Scripts {
                             // Offset by 12 so dialog content draws above the lightbox of its own
                             // order, which also uses order + 12. This relies on Order being at
                             // least 1.
-                            txtMesh.SortingOrder = 12 + builder.Order;
+                            txtMesh.SortingOrder = ObjectOrder.General.DialogBaseOrder + builder.Order;
                             Vector3 scale = builder.Scale;
                             scale.y = scale.x; // scale is always uniform for text mesh for avoiding shearing
                             txtMesh.transform.localScale = scale;
                         }
                         else {
                             tk2dSprite sprite = builder.Image;
-                            sprite.SortingOrder = 12 + builder.Order;
+                            sprite.SortingOrder = ObjectOrder.General.DialogBaseOrder + builder.Order;
                             sprite.transform.localScale = shrinkFactor * Vector3.one;
                         }
                         builder.dObject.transform.parent = dialog.transform;
@@ -163,7 +164,7 @@ namespace Scripts {
             foreach (StoryData storyData in currentStories) {
                 foreach (tk2dButton button in storyData.buttons) {
                     tk2dSprite s = button.GetComponent<tk2dSprite>();
-                    s.SortingOrder += 16;
+                    s.SortingOrder += ObjectOrder.General.StoryBaseOrder;
                     Vector3 localPosition = button.transform.localPosition;
                     localPosition.x = -screenWidth * 0.5f;
                     localPosition.y = -screenHeight * 0.5f;
@@ -175,7 +176,7 @@ namespace Scripts {
                     tk2dTextMesh txt = button.GetComponentInChildren<tk2dTextMesh>();
                     if (txt != null) {
                         txt.transform.localPosition = Vector3.up * screenHeight * 0.01f;
-                        txt.SortingOrder += 16;
+                        txt.SortingOrder += ObjectOrder.General.StoryBaseOrder;
                         txt.transform.localScale = new Vector3(shrinkFactor, shrinkFactor, 1);
                     }
                 }
@@ -188,7 +189,7 @@ namespace Scripts {
                         // Page sprites are drawn 10% larger than the shrink factor alone would
                         // give.
                         sprite.transform.localScale *= 1.1f;
-                        sprite.SortingOrder += 16;
+                        sprite.SortingOrder += ObjectOrder.General.StoryBaseOrder;
                         Vector3 localPosition = sprite.transform.localPosition;
                         localPosition.x *= screenWidth;
                         localPosition.y *= screenHeight;
@@ -200,14 +201,14 @@ namespace Scripts {
                 // Story text is scaled by the square of the shrink factor, which shrinks it faster
                 // than the other elements on small screens.
                 storyData.textMesh.transform.localScale = new Vector3(shrinkFactor * shrinkFactor, shrinkFactor * shrinkFactor, 1);
-                storyData.textMesh.SortingOrder += 16;
+                storyData.textMesh.SortingOrder += ObjectOrder.General.StoryBaseOrder;
                 Vector3 transformedPos = storyData.textMesh.transform.localPosition;
                 transformedPos.x *= screenWidth;
                 transformedPos.y *= screenHeight;
                 transformedPos.z = 1;
                 storyData.textMesh.transform.localPosition = transformedPos;
 
-                storyData.background.SortingOrder = 16;
+                storyData.background.SortingOrder = ObjectOrder.General.StoryBaseOrder;
                 Vector2 bounds = storyData.background.GetBounds().size;
                 storyData.background.transform.localScale = new Vector3(screenWidth / bounds.x, screenHeight / bounds.y, 1);
 
@@ -228,11 +229,11 @@ namespace Scripts {
             for (int i = 0; i < story.pages.Length; i++) {
                 story.pages[i].transform.localPosition = screenWidth * Vector3.left;
                 story.pages[i].transform.localRotation = Quaternion.Euler(Vector3.zero);
-                AnimationManager.MoveTile(story.pages[i], Vector3.zero, false, 1f, i * 3);
+                AnimationManager.MoveTile(story.pages[i], Vector3.zero, false, GameConfig.storyPageAnimTime, i * GameConfig.storyPageShowTime);
                 if (i < story.pages.Length - 1) {
-                    AnimationManager.RotateTile(story.pages[i], Vector3.forward, 0.05f + 0.01f * i, 0.5f, (i + 1) * 3);
+                    AnimationManager.RotateTile(story.pages[i], Vector3.forward, 0.05f + 0.01f * i, 0.5f, (i + 1) * GameConfig.storyPageShowTime);
                 }
-                Invoke("ChangeTextMesh", i * 3 + 0.9f);
+                Invoke("ChangeTextMesh", i * GameConfig.storyPageShowTime + 0.9f);
             }
         }
 
@@ -292,7 +293,7 @@ namespace Scripts {
             lightboxSortingOrder.Push(sortingOrder);
             // Sits at order + 12, the same base that dialog content uses, so the lightbox covers
             // everything below the dialog on top.
-            lightbox.SortingOrder = lightboxSortingOrder.Peek() + 12;
+            lightbox.SortingOrder = lightboxSortingOrder.Peek() + ObjectOrder.General.DialogBaseOrder;
             Vector3 position = lightbox.transform.position;
             position.z = -1 * lightboxSortingOrder.Peek();
             lightbox.transform.position = position;
@@ -306,7 +307,7 @@ namespace Scripts {
             lightboxSemaphore--;
             lightboxSortingOrder.Pop();
             if (lightboxSortingOrder.Count > 0) {
-                lightbox.SortingOrder = lightboxSortingOrder.Peek() + 12;
+                lightbox.SortingOrder = lightboxSortingOrder.Peek() + ObjectOrder.General.DialogBaseOrder;
                 Vector3 position = lightbox.transform.position;
                 position.z = -1 * lightboxSortingOrder.Peek();
                 lightbox.transform.position = position;

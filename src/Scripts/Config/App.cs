@@ -105,7 +105,7 @@ namespace Scripts.App
         {
             // Loads by build index, so reordering the scenes in the build settings changes what
             // loads here.
-            Application.LoadLevel(1);
+            Application.LoadLevel(GameConfig.splashLevelIndex);
         }
     }
 }
