@@ -53,10 +53,6 @@ public static class GameConfig{
 	
 	public const float characterBouncePeriod = 0.2f; 
 	
-	/// <summary>
-	/// Divisor in AddScore; without the coin doubler each match score is halved, while
-	/// AddEndGameScore doubles its bonus by the same factor when the doubler is active.
-	/// </summary>
 	public const int lengthOfATheme = 1;
 
 	public const int levelPerPage = 10;
@@ -68,6 +64,10 @@ public static class GameConfig{
 	public const int BombPackIndex = 5;
 	public const int FlipAllPackIndex = 6;
 	
+	/// <summary>
+	/// Divisor in AddScore; without the coin doubler each match score is halved, while
+	/// AddEndGameScore doubles its bonus by the same factor when the doubler is active.
+	/// </summary>
 	public const int baseScore = 2;
 	
 	private static AspectRatioMode _aspectRatio;

@@ -15,8 +15,7 @@ public class GameUI : MonoBehaviour
 	/// </summary>
 	private static Dictionary<ItemUITypes, tk2dSprite> _itemUISprites;
 	/// <summary>
-	/// The shown code never assigns itemUISprites or uiNotifiers from anywhere but the setters
-	/// below.
+	/// Only the setters below assign itemUISprites and uiNotifiers.
 	/// </summary>
 	private static Dictionary<UINotifierTypes, tk2dTextMesh> _uiNotifiers;
 
